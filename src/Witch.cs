@@ -1,0 +1,469 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// モンスター：サラ・ブライアン
+/// </summary>
+public class Witch : Monster
+{
+    //------------------------------
+    // Animation Name
+    //------------------------------
+    const string Anim_Attack_Repeatedly = "Spin_Spell";
+    const string Anim_Die = "Die";
+    const string Anim_Dizzy = "dragon_dizzy";
+    const string Anim_Hit_Front = "Get_Hit_Front";
+    const string Anim_Hit_Left = "Get_Hit_Left";
+    const string Anim_Hit_Right = "Get_Hit_Right";
+    const string Anim_Idle = "Idle";
+    const string Anim_Laugh = "Laugh";
+    const string Anim_Loop_Da_Loop = "dragon_loop_da_loop";
+    const string Anim_Panic = "Panic";
+    const string Anim_Talk = "Talk";
+    const string Anim_Walk = "Walk";
+
+    const string Anim_Cast_Spell = "Cast_Spell";
+
+    public ParticleSystem magicA;
+    public ParticleSystem magicB;
+    public ParticleSystem magicC;
+
+    /// <summary>
+    /// モンスター名（表示用）
+    /// </summary>
+    /// <returns></returns>
+    public override string GetName()
+    {
+        // Any system language other than Japanese gets the English name.
+        return Application.systemLanguage == SystemLanguage.Japanese ? "サラ・ブライアン" : "SaLa";
+    }
+
+    /// <summary>
+    /// start
+    /// </summary>
+    void Start()
+    {
+        status.SetType(MonsterStatus.TYPE.WITCH);
+        PlayAnimation(Anim_Idle);
+    }
+
+    /// <summary>
+    /// 初期化
+    /// </summary>
+    /// <param name="floor"></param>
+    /// <param name="field"></param>
+    /// <param name="w"></param>
+    /// <param name="h"></param>
+    public override void InitMonster(int floor, int[,] field, int w, int h)
+    {
+        PlayAnimation(Anim_Idle);
+        // Facing is always 0, 90, 180 or 270 degrees, so the exact-angle checks in Damage can
+        // match it.
+        transform.rotation = Quaternion.Euler(0, 90 * Random.Range(0, 4), 0);
+        __field = field;
+
+        //ステータスを作成
+        status.AddBaseAttack(LevelManager.MonsterDefenseCriterion(floor, gameManager.saveData.GetDifficulty()) + 50);
+        status.AddBaseDefense(LevelManager.MonsterAttackCriterion(floor, gameManager.saveData.GetDifficulty()) - 60);
+        status.AddBaseSpeed((int)(LevelManager.MonsterSpeedCriterion(floor, gameManager.saveData.GetDifficulty()) * 1f));
+        status.AddMaxHp(150);
+        status.AddExperiencePoint(LevelManager.GetMonsterEX(floor));
+    }
+
+    //============================================================
+    //モンスターとの戦闘関連
+    //============================================================
+
+    /// <summary>
+    /// 興奮状態にする
+    /// </summary>
+    /// <returns></returns>
+    public override bool ToPanic()
+    {
+        //居眠りなら起こすだけ
+        if (status.isSleeping) { return false; }
+        //居眠り以外なら興奮状態
+        PlayAnimation(Anim_Panic);
+        // Reached only while awake; a sleeping monster returns false and keeps its flags
+        // unchanged.
+        status.isPanic = true;
+        return true;
+    }
+
+    public override bool ToSleep()
+    {
+        //眠り状態にするだけ
+        PlayAnimation(Anim_Idle);
+        status.isSleeping = true;
+        return true;
+    }
+
+    public override bool ToStop()
+    {
+        //待機状態にするだけ
+        PlayAnimation(Anim_Idle);
+        status.isStop = true;
+        return true;
+    }
+
+    /// <summary>
+    /// An attack returns 3, a visible move near the hero returns 0.25, and every other outcome
+    /// returns 0.
+    /// </summary>
+    public override float Turn()
+    {
+        //パスの更新はここで行っておく
+        UpdatePath();
+
+        //主人公に倒されているならこれ以上の処理はしない
+        if (isDie) return 0;
+
+        //回復
+        Recover();
+
+        //動かないモードならこれ以上の処理はしない
+        if (status.isStop) return 0;
+
+        //眠り状態なら起きるまでこれ以上の処理はしない
+        if (status.isSleeping) return 0;
+
+        //興奮状態かつモンスターが攻撃範囲内にいるなら攻撃
+        if (status.isPanic && gameManager.HaveMonster(path[0].X, path[0].Y))
+        {
+            // Only the first path cell is checked, so a panicked monster strikes only a monster
+            // standing on its next step.
+            Monster attackTarget = gameManager.GetMonster(path[0].X, path[0].Y);
+            AttackTo(path[0], attackTarget);
+            return 3f;
+        }
+
+        //主人公が攻撃範囲に入ったなら攻撃
+        if (path.Count == 1)
+        {
+            AttackTo(path[0]);
+            return 3f;
+        }
+
+
+
+        //入り口が発見されたら入り口ルートでの移動に切り替え
+        else if (isFounded && path.Count > 0 && !gameManager.HaveMonster(path[MovePathIndex].X, path[MovePathIndex].Y))
+        {
+
+            //次のカーソルに移動
+            MoveTo(path[MovePathIndex]);
+            if (enemyRenderer.isVisible)
+            {
+                if (IsVicinityOfHero()) { return 0.25f; }
+                return 0f;
+            }
+            return 0f;
+        }
+
+        //ルートなしの処理
+        else
+        {
+            // When the monster is blocked or has not found a route it stays put, and MovePathIndex
+            // drops by one on each such turn.
+            MovePathIndex -= 1;
+            return 0;
+        }
+    }
+
+    /// <summary>
+    /// Example: heroAttack 40 against defense 50 gives -10, which is raised to 1, so every physical
+    /// hit costs at least 1 HP.
+    /// </summary>
+    public override void Damage(float interval, int heroRotate, int heroAttack)
+    {
+        //眠りから覚醒
+        status.isSleeping = false;
+
+        //ダメージ計算
+        int damage = heroAttack - status.GetBaseDefense();
+        //ダメージが0以下なら1に固定
+        if (damage <= 0) { damage = 1; }
+
+        //HPをゲージに反映
+        StartCoroutine(ShowDamageBar(interval, damage));
+
+        //HP減少
+        status.AddHp(-damage);
+        if (status.GetHp() <= 0)
+        {
+            //HPが0以下になったら死亡           
+            isDie = true;
+            StartCoroutine(Die(interval));
+        }
+        else
+        {
+            int directionAngle = (int)transform.eulerAngles.y;
+            int attack_angle = heroRotate;
+            // DeltaAngle returns a value from -180 to 180. 0 or 180 plays the front hit, -90 the
+            // right hit and 90 the left hit; any other angle plays no hit animation.
+            int damege_angle = (int)Mathf.DeltaAngle(directionAngle, attack_angle);
+            if (damege_angle == 0)
+            {
+                PlayAnimationAfterIdle(interval, Anim_Hit_Front);
+            }
+            else if (damege_angle == 180)
+            {
+                PlayAnimationAfterIdle(interval, Anim_Hit_Front);
+            }
+            else if (damege_angle == 270 || damege_angle == -90)
+            {
+                PlayAnimationAfterIdle(interval, Anim_Hit_Right);
+            }
+            else if (damege_angle == 90)
+            {
+                PlayAnimationAfterIdle(interval, Anim_Hit_Left);
+            }
+        }
+    }
+
+    public override void MagicDamage(float interval, int heroAttack, int type)
+    {
+        // 0:physical 1:fire 2:earth 3:water
+        status.isSleeping = false;
+        // The type is ignored here. Multiplying by 4 and then by 0.25 gives the same integer back,
+        // so the net effect is a doubling: 30 becomes 120, then 30, then 60.
+        heroAttack = (int)(heroAttack * 4f);
+        heroAttack = (int)(heroAttack * 0.25f);
+        heroAttack = (int)(heroAttack * 2f);
+
+        int damage = heroAttack - status.GetBaseDefense();
+        if (damage <= 0 && Random.Range(0, damage) > damage / 10) { damage = 1; }
+
+        StartCoroutine(ShowDamageBar(interval, damage));
+
+        status.AddHp(-damage);
+        if (status.GetHp() <= 0)
+        {
+
+            isDie = true;
+            StartCoroutine(Die(interval));
+        }
+        else
+        {
+            PlayAnimationAfterIdle(interval, Anim_Hit_Front);
+        }
+
+    }
+
+    void PlayAnimationAfterIdle(float interval, string anim_name)
+    {
+        StartCoroutine(AfterIdle(interval, anim_name));
+    }
+
+    /// <summary>
+    /// Waits for interval so the clip lines up with the delayed damage. When the clip ends it falls
+    /// back to the panic or idle loop, depending on the current state.
+    /// </summary>
+    IEnumerator AfterIdle(float interval, string anim_name)
+    {
+        yield return new WaitForSeconds(interval);
+        PlayAnimation(anim_name);
+        for (; ; )
+        {
+            if (!IsPlayingAnimation(anim_name))
+            {
+                if (status.isPanic) { PlayAnimation(Anim_Panic); }
+                else { PlayAnimation(Anim_Idle); }
+                break;
+            }
+
+            yield return null;
+        }
+    }
+
+    IEnumerator Die(float interval)
+    {
+        // The extra 0.25 s lets the hit delay pass before the death clip starts.
+        yield return new WaitForSeconds(interval + 0.25f);
+        PlayAnimation(Anim_Die);
+
+        // Experience is granted when the death clip starts, before the object is removed.
+        Hero hero = FindObjectOfType<Hero>();
+        hero.AddExperiencePoint(status.GetExperiencePoint());
+
+        for (; ; )
+        {
+            if (!IsPlayingAnimation(Anim_Die))
+            {
+                //死亡サウンド
+                SoundManager.PlaySE(SoundManager.SE.MONSTER_DIE);
+                //爆散パーティクルの生成
+                Instantiate(dethParticle, transform.position, transform.rotation);
+                //自身の削除
+                Destroy(gameObject);
+                break;
+            }
+
+            yield return null;
+        }
+
+
+        // Destroy takes effect at the end of the frame, so this line still runs and stops any
+        // pending hit, spell or damage-bar coroutines.
+        StopAllCoroutines();
+    }
+
+    IEnumerator ShowDamageBar(float interval, int damage)
+    {
+        // HP is already reduced by the time this runs, so adding the damage back gives the pre-hit
+        // value the bar starts from.
+        yield return new WaitForSeconds(walkSpeed + interval);
+        // this != null uses Unity's destroyed-object check, so nothing is shown once the monster
+        // has been removed.
+        if (gameManager != null && this != null && status != null)
+        {
+            //モンスターのHPバー
+            gameManager.ShowDamageBar(this, status.GetMaxHp(), status.GetHp() + damage, damage);
+
+            //トースト
+            gameManager.gameUI.toast.ShowText(TextManager.DamegeMessage(GetName(), Mathf.Abs(damage)));
+        }
+    }
+
+    /// <summary>
+    /// The spell clip waits for walkSpeed, the effect appears at 1.25 s, and the damage lands at a
+    /// fixed 1.6 s, whatever walkSpeed is.
+    /// </summary>
+    public override void Attack()
+    {
+        //再生でアニメーションの設定
+        PlayAnimationAfterIdle(walkSpeed, Anim_Attack_Repeatedly);
+
+        //主人公にダメージ
+        gameManager.hero.MagicDamage(1.6f, status.GetBaseAttack(), status.GetBaseSpeed(), (int)transform.eulerAngles.y, GetName());
+
+        StartCoroutine(Magic());
+    }
+
+    public override void Attack(Monster attackTarget)
+    {
+        //再生でアニメーションの設定
+        PlayAnimationAfterIdle(walkSpeed, Anim_Attack_Repeatedly);
+
+        //対象にダメージ
+        attackTarget.MagicDamage(1.6f, (int)transform.eulerAngles.y, status.GetBaseAttack());
+
+        StartCoroutine(Magic());
+    }
+
+    IEnumerator Magic()
+    {
+        // The wait matches the effect to the spell clip, and it stays shorter than the 1.6 s
+        // damage delay.
+        yield return new WaitForSeconds(1.25f);
+
+        ParticleSystem p = null;
+        // Random.Range with integers excludes the upper bound, so each of the three effects has a
+        // one in three chance.
+        int r = Random.Range(0, 3);
+        if (r == 0)
+        {
+            p = Instantiate(magicA);
+            SoundManager.PlaySE(SoundManager.SE.FIRE_1);
+        }
+        else if (r == 1)
+        {
+            p = Instantiate(magicB);
+            SoundManager.PlaySE(SoundManager.SE.ICE_1);
+        }
+        else
+        {
+            p = Instantiate(magicC);
+            SoundManager.PlaySE(SoundManager.SE.EARTH_1);
+        }
+
+        // The effect is placed at the hero's position by both Attack overloads.
+        p.transform.position = gameManager.hero.transform.position;
+    }
+
+    //============================================================
+    //移動関連
+    //============================================================    
+
+    /// <summary>
+    /// ターゲットポジション連なりに移動する
+    /// </summary>
+    /// <param name="target"></param>
+    /// <returns></returns>
+    public override void Walk(Vector3 target, float rotate)
+    {
+        //向きを指定
+        moveTarget = target;
+        transform.rotation = Quaternion.Euler(0, rotate, 0);
+        // With no delay the walk clip starts at once, and it falls back to panic or idle by itself
+        // when it finishes.
+        PlayAnimationAfterIdle(0, Anim_Walk);
+        isMove = true;
+    }
+
+    void Update()
+    {
+        if (isMove)
+        {
+            Vector3 pos = transform.position;
+            // zero holds SmoothDamp's velocity from one frame to the next.
+            transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref zero, walkSpeed);
+            // The move ends on the first frame whose step falls within Vector3's == tolerance.
+            // Idle is not played here; the walk clip's own fallback returns the monster to idle.
+            if (pos == transform.position)
+            {
+                isMove = false;
+                transform.position = moveTarget;
+            }
+        }
+    }
+
+
+    /// <summary>
+    /// レベルに応じた攻撃力
+    /// </summary>
+    /// <param name="level"></param>
+    /// <returns></returns>
+    public override int GetAttack(int level)
+    {
+        int baseAttack = 4;
+        // Example: level 5 gives 4 + (int)2.5 = 6.
+        return baseAttack + (int)(0.5f * level);
+    }
+
+    /// <summary>
+    /// レベルに応じた防御力
+    /// </summary>
+    /// <param name="level"></param>
+    /// <returns></returns>
+    public override int GetDefense(int level)
+    {
+        int baseDefense = 3;
+        return baseDefense + (int)(0.5f * level);
+    }
+
+    /// <summary>
+    /// レベルに応じた体力
+    /// </summary>
+    /// <param name="level"></param>
+    /// <returns></returns>
+    public override int GetHp(int level)
+    {
+        int baseHp = 3;
+        // Example: level 5 gives 3 + 10 = 13.
+        return baseHp + (2 * level);
+    }
+    public override bool IsVicinityOfHero()
+    {
+        if (status.isStop || status.isSleeping) { return false; }
+        if (path != null)
+        {
+            // Returns false while stopped or sleeping, or when there is no path. Returns true when
+            // the path has three or fewer cells, including an empty path.
+            return path.Count <= 3 || path.Count == 0;
+        }
+
+        return false;
+    }
+}
