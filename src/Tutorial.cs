@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Soomla.Store;
 
 /// <summary>
 /// Plays each tutorial video full screen, with gameMenu's indicator shown while the video loads.

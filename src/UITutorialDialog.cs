@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using Newtonsoft.Json;
 using System.Net.Mail;
-using Soomla.Store;
 
 /// <summary>
 /// Loading bar that creeps up to 90% until HideIndicator is called, then fills to 100% and hides
