@@ -203,7 +203,7 @@ public class DungeonObjectBuilder : MonoBehaviour {
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Fg_Potion_M) {
 				instance = (ItemObject)Instantiate (fg_M_Prefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Fg_Potion_L) {
-				instance = (ItemObject)Instantiate (fg_M_Prefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = (ItemObject)Instantiate (fg_L_Prefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Mg_Potion_S) {
 				instance = (ItemObject)Instantiate (mg_S_Prefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Mg_Potion_M) {
@@ -423,7 +423,7 @@ public class DungeonObjectBuilder : MonoBehaviour {
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Fg_Potion_L) {
 					// アイテム
-					ItemObject instance = (ItemObject)Instantiate (fg_M_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = (ItemObject)Instantiate (fg_L_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Mg_Potion_S) {
 					// アイテム

@@ -9,6 +9,8 @@ using System.Collections.Generic;
 [System.Serializable]
 public class Equipment {
 
+  public enum ItemType { Weapon, Helmet, Armer, Shield, Boot, Accessory }
+
   public bool e;
   public string name_j;
   public string name_u;

@@ -31,7 +31,7 @@ public class Murderer : Monster
 
 	private void Start()
 	{
-		status.SetType(13);
+		status.SetType(21);
 		PlayAnimation(Anim_Idle);
 	}
 
