@@ -57,7 +57,7 @@ public static class Scenes
         // The hero stands in the square below the dungeon entrance, facing it.
         GameObject heroObject = new GameObject("Hero");
         heroObject.transform.position = new Vector3(3, 0, 1);
-        Hero hero = AddHero(heroObject);
+        AddHero(heroObject);
 
         GameObject wizardObject = new GameObject("Wizard");
         wizardObject.transform.position = new Vector3(5, 0, 4);
@@ -128,8 +128,6 @@ public static class Scenes
         manager.heroCamera = heroCamera;
         manager.summonsParticle = summons;
         manager.ArrowKey = arrowKey;
-        manager.hero = hero;
-        manager.wizard = wizard;
         mail.onClick.AddListener(manager.OnClickMail);
         NewArrows(arrowKey.transform, manager.OnButtonUp, manager.OnButtonDown, manager.OnButtonLeft, manager.OnButtonRight, manager.OnButtonCancel);
     }

@@ -180,6 +180,7 @@ public class Session
             return "button is off: " + name;
         }
         arrow.press();
+        Watch();
         Step();
         if (seconds > 0)
         {
@@ -225,6 +226,7 @@ public class Session
             return Press(button.gameObject.name, 0);
         }
         button.onClick.Invoke();
+        Watch();
         Settle();
         return null;
     }
@@ -310,9 +312,10 @@ public class Session
     float sceneLoadedAt;
     string lastToast;
     string lastBar;
+    bool indicatorShown;
 
     /// <summary>
-    /// Toasts and damage bars come and go within a command; each one shown is noted among the
+    /// Toasts, damage bars and the indicator come and go within a command; each one shown is noted among the
     /// events, so that the view tells of it.
     /// </summary>
     void Watch()
@@ -331,6 +334,12 @@ public class Session
             Engine.Record("damage bar", "HP " + hp);
         }
         lastBar = hp;
+        bool indicator = Find<Indicator>() != null;
+        if (indicator && !indicatorShown)
+        {
+            Engine.Record("indicator", "shown");
+        }
+        indicatorShown = indicator;
     }
 
     /// <summary>
@@ -367,11 +376,15 @@ public class Session
     }
 
     /// <summary>
-    /// True when the game waits for the player: a dialog is up, or it is the hero's turn with no
-    /// move or animation pending and no scene change under way.
+    /// True when the game waits for the player: no scene change is under way, and a dialog is up
+    /// or it is the hero's turn with no move or animation pending.
     /// </summary>
     bool Waiting()
     {
+        FloorZeroManager town = Find<FloorZeroManager>();
+        GameManager gm = Find<GameManager>();
+        if (town != null && (bool)global::View.Field(town, "toDungeon")) return false;
+        if (gm != null && ((bool)global::View.Field(gm, "toNext") || (bool)global::View.Field(gm, "isEnd"))) return false;
         if (UnityEngine.Object.FindObjectsOfType<Dialog>().Length > 0)
         {
             return true;
@@ -379,14 +392,9 @@ public class Session
         switch (Scene)
         {
             case "Floor0":
-                FloorZeroManager town = Find<FloorZeroManager>();
-                return town != null && town.hero != null
-                    && !(bool)global::View.Field(town, "opening") && !(bool)global::View.Field(town, "toDungeon")
-                    && !town.hero.isMove;
+                return town != null && town.hero != null && !(bool)global::View.Field(town, "opening") && !town.hero.isMove;
             case "Game":
-                GameManager gm = Find<GameManager>();
                 if (gm == null || gm.hero == null || gm.hero.IsDie()) return false;
-                if ((bool)global::View.Field(gm, "toNext") || (bool)global::View.Field(gm, "isEnd")) return false;
                 return gm.IsHeroTurn() && !gm.waitForHeroAnimation && !gm.hero.isMove;
             case "Ending":
                 Ending ending = Find<Ending>();

@@ -1039,6 +1039,7 @@ public class GameManager : MonoBehaviour
         // 1 before loading Floor0.
         saveData.Return();
         saveData.SaveItems(hero);
+        saveData.SaveHero(hero);
         saveData.DeleteHero();
         saveData.DeleteMap();
         saveData.SaveFloor(1);

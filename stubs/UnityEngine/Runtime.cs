@@ -83,8 +83,7 @@ namespace UnityEngine
     {
         OSXPlayer,
         IPhonePlayer,
-        Android,
-        LinuxPlayer
+        Android
     }
 
     public static class Application
@@ -96,7 +95,7 @@ namespace UnityEngine
 
         public static RuntimePlatform platform
         {
-            get { return RuntimePlatform.LinuxPlayer; }
+            get { return RuntimePlatform.Android; }
         }
 
         public static int targetFrameRate { get; set; } = -1;

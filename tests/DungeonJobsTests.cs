@@ -1,0 +1,241 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Jobs 11-18 of JOBS.md, the dungeon: each test starts on a player's save whose run goes straight
+/// into a new floor, and plays it with the commands a player types.
+/// </summary>
+[Collection("engine")]
+public class DungeonJobsTests : JobTest
+{
+    GameManager gm;
+    Hero hero;
+
+    /// <summary>
+    /// Starts on a player's save: the hints already seen and a run under way whose next floor is
+    /// the given one, so the opening goes straight into a new floor of the dungeon. The start
+    /// always takes the same time, so the floor's seed, and with it the layout, is the same each
+    /// time: on floor 1 the hero stands at (1,9) facing up, with room cells around it to the
+    /// right and below, and the stairs at (7,5).
+    /// </summary>
+    void StartOnFloor(int floor, Action<SaveData> set = null)
+    {
+        Engine.Reset();
+        PlayerPrefs.Load(prefs);
+        SaveData save = new GameObject("SaveData").AddComponent<SaveData>();
+        save.IsFirstGame(); save.IsFirstMail(); save.IsFirstItem(); save.IsFirstMagic(); save.IsFirstStatus(); save.IsFirstCrystal();
+        save.SaveMapSeed(1);
+        save.SaveNextFloor(floor);
+        if (set != null) set(save);
+        PlayerPrefs.Save();
+        Start();
+        gm = session.Find<GameManager>();
+        hero = gm.hero;
+    }
+
+    /// <summary>
+    /// Puts a live monster of the floor on the cell (x, z), as a saved run could hold it.
+    /// </summary>
+    Monster PlaceMonster(int x, int z)
+    {
+        Monster m = gm.monsters.First(o => o != null && !o.IsDie());
+        m.transform.position = m.moveTarget = new Vector3(x, 0, z);
+        return m;
+    }
+
+    /// <summary>
+    /// Types the commands in turn and returns everything they printed, so that no event is missed.
+    /// </summary>
+    string PlayAll(params string[] commands)
+    {
+        return string.Concat(commands.Select(c => session.Run(c)));
+    }
+
+    static Vector3 Cell(int x, int z)
+    {
+        return new Vector3(x, 0, z);
+    }
+
+    [Fact]
+    public void Job11_NewFloorIsLaidOutWithStairsHeroMonstersChestsAndItems_AndAboveFloor10MayBeDark()
+    {
+        // Floor 13's 1-in-20 dark roll, drawn after the layout from the floor's seed, comes out dark.
+        StartOnFloor(13);
+        string view = session.View();
+
+        Assert.Equal(13, gm.Floor);
+        Assert.Contains("floor label: FLOOR 13", view);
+        Assert.True(session.Find<SaveData>().IsBlackDungeon());
+        Assert.Contains("dark floor (fog)", view);
+        DungeonMaker maker = gm.dungeonMaker;
+        int stairs = 0;
+        for (int x = 0; x < 48; x++) for (int z = 0; z < 120; z++) if (maker.IsStair(x, z)) stairs++;
+        Assert.Equal(1, stairs);
+        Assert.True(maker.IsField((int)hero.moveTarget.x, (int)hero.moveTarget.z));
+        Assert.NotEmpty(gm.monsters);
+        Assert.All(gm.monsters, m => Assert.True(maker.IsField((int)m.moveTarget.x, (int)m.moveTarget.z)));
+        Assert.NotEmpty(gm.treasureBoxs);
+        Assert.All(gm.treasureBoxs, b => Assert.True(maker.IsField((int)b.transform.position.x, (int)b.transform.position.z)));
+        Assert.NotEmpty(gm.items);
+        Assert.All(gm.items, i => Assert.True(maker.IsField((int)i.transform.position.x, (int)i.transform.position.z)));
+        Assert.DoesNotContain("exception", view);
+    }
+
+    [Fact]
+    public void Job12_SwipeAndTouchStepTheHero_AMonsterChasesAndHits_PanicScramblesTheDirection()
+    {
+        StartOnFloor(1, s => s.SetUseArrow(false));
+        Monster m = PlaceMonster(6, 9);
+
+        string view = PlayAll("swipe right");
+        Assert.Equal(Cell(2, 9), hero.moveTarget);
+        Assert.Equal(Cell(5, 9), m.moveTarget);
+        view += PlayAll("touch");
+        Assert.Equal(Cell(3, 9), hero.moveTarget);
+        Assert.Equal(Cell(4, 9), m.moveTarget);
+        Assert.True(hero.GetHp() < hero.GetMaxHp());
+        Assert.Contains("dealt you", view);
+
+        // In a panic, a swipe up goes where the roll says: a seed whose first roll is 1, down.
+        hero.Panic();
+        int seed = 0;
+        do { UnityEngine.Random.InitState(++seed); } while (UnityEngine.Random.Range(0, 5) != 1);
+        UnityEngine.Random.InitState(seed);
+        view += PlayAll("swipe up");
+        Assert.Equal(Cell(3, 8), hero.moveTarget);
+        Assert.DoesNotContain("exception", view);
+    }
+
+    [Fact]
+    public void Job13_BumpAndAttackButtonHitAMonster_TheKillGivesExperienceAndALevel()
+    {
+        // A floor-3 monster is worth 12 experience, past level 2's 10.
+        StartOnFloor(3);
+        Monster m = PlaceMonster(2, 9);
+        int maxHp = hero.GetMaxHp();
+
+        string view = PlayAll("right");
+        Assert.Contains("damage bar: HP", view);
+        Assert.Contains("took", view);
+        for (int i = 0; i < 5 && !m.IsDie(); i++)
+        {
+            view += PlayAll("attack");
+        }
+        Assert.True(m.IsDie());
+        Assert.Equal(2, hero.GetLevel());
+        Assert.True(hero.GetMaxHp() > maxHp);
+        Assert.Contains("sound: LEVEL_UP", view);
+        Assert.DoesNotContain("exception", view);
+    }
+
+    [Fact]
+    public void Job14_SteppingOnItemsCountsCoinsAndBooks_AndBagsThePotion()
+    {
+        StartOnFloor(1);
+        ItemObject coin = gm.items.First(i => i.itemType == DungeonObjectBuilder.Coin_S);
+        ItemObject potion = gm.items.First(i => i.itemType == DungeonObjectBuilder.Fg_Potion_S);
+        ItemObject book = gm.items.First(i => i.itemType == DungeonObjectBuilder.Book);
+        coin.Move(2, 9);
+        potion.Move(3, 9);
+        book.Move(4, 9);
+
+        string view = PlayAll("right", "right", "right");
+        Assert.Equal(1, hero.GetCoin());
+        Assert.Equal(1, hero.GetBook());
+        Assert.Equal(new[] { "Life Potion (S)" }, hero.GetItems().Select(i => i.name_u));
+        Assert.True(coin == null && potion == null && book == null);
+        Assert.Contains("toast: You got 1 coins.", view);
+        Assert.DoesNotContain("exception", view);
+    }
+
+    [Fact]
+    public void Job15_BumpingChestsGivesAThing_OrSpringsATrap()
+    {
+        StartOnFloor(1);
+        gm.treasureBoxs.First(b => b.type == TreasureBox.TreasureType._0).Move(2, 9);
+        gm.treasureBoxs.First(b => b.type == TreasureBox.TreasureType._S).Move(1, 8);
+
+        string view = PlayAll("right");
+        Assert.Equal(1, hero.GetItems().Count + hero.GetEquipment().Count);
+        Assert.Contains("toast: You got", view);
+
+        // Seed 3 rolls a trap from the small chest, and a panic of the five.
+        UnityEngine.Random.InitState(3);
+        view += PlayAll("down");
+        Assert.True(hero.IsPanic());
+        Assert.Contains("A trap! You are in a panic.", view);
+        Assert.Equal(1, hero.GetItems().Count + hero.GetEquipment().Count);
+        Assert.DoesNotContain(gm.treasureBoxs, b => b != null);
+        Assert.DoesNotContain("exception", view);
+    }
+
+    [Fact]
+    public void Job16_ItemMenuUsesAnItem_EquipsUnequipsAndDiscardsEquipment()
+    {
+        StartOnFloor(1);
+        GameData data = session.Find<GameData>();
+        // The bag of a saved run: a Power Seed (+1 attack) and a Wooden Sword.
+        hero.AddItem(data.GetItem(43));
+        hero.AddEquipment(data.GetEquipment(0, 0));
+        Equipment sword = hero.GetEquipment()[0];
+        int attack = hero.GetHeroAttack();
+
+        string view = PlayAll("click items", "click Power Seed", "click Use");
+        Assert.Equal(attack + 1, hero.GetHeroAttack());
+        Assert.Empty(hero.GetItems());
+        view += PlayAll("click items", "click Wooden Sword", "click Equip");
+        Assert.True(sword.e);
+        Assert.Equal(attack + 1 + sword.attack, hero.GetHeroAttack());
+        view += PlayAll("click items", "click E : Wooden Sword", "click Unequip");
+        Assert.False(sword.e);
+        Assert.Equal(attack + 1, hero.GetHeroAttack());
+        view += PlayAll("click items", "click Wooden Sword", "click Discard");
+        Assert.Empty(hero.GetEquipment());
+        Assert.DoesNotContain("exception", view);
+    }
+
+    [Fact]
+    public void Job17_MagicMenuCastsCareToHeal_AndFireEarthIceOnTheMonsterAhead()
+    {
+        StartOnFloor(1, s => { s.BuyMagic(1); s.BuyMagic(5); s.BuyMagic(9); s.BuyMagic(13); });
+        // A run saved hurt.
+        hero.AddHp(-10);
+
+        string view = PlayAll("click magic", "click Care I", "click use MP 3");
+        Assert.Equal(hero.GetMaxHp(), hero.GetHp());
+        Assert.Equal(12, hero.GetMp());
+
+        // Fire I, Earth I and Ice I each hit the monster ahead, for 3, 4 and 5 MP.
+        view += PlayAll("right");
+        foreach ((string spell, int mp) in new[] { ("Fire I", 3), ("Earth I", 4), ("Ice I", 5) })
+        {
+            Monster m = PlaceMonster(3, 9);
+            int hp = m.GetHp();
+            view += PlayAll("click magic", "click " + spell, "click use MP " + mp);
+            Assert.True(m.IsDie() || m.GetHp() < hp, spell);
+        }
+        Assert.Equal(0, hero.GetMp());
+        Assert.DoesNotContain("exception", view);
+    }
+
+    [Fact]
+    public void Job18_SteppingUpOntoTheStairsSavesAndLoadsTheNextFloor()
+    {
+        StartOnFloor(1);
+        gm.items.First(i => i.itemType == DungeonObjectBuilder.Coin_S).Move(1, 8);
+
+        // From (1,9) down to (1,4), right to (7,4), then up onto the stairs at (7,5).
+        string view = PlayAll(Enumerable.Repeat("down", 5).Concat(Enumerable.Repeat("right", 6)).Concat(new[] { "up" }).ToArray());
+        SaveData save = session.Find<SaveData>();
+        Assert.Equal("Game", session.Scene);
+        Assert.Equal(2, session.Find<GameManager>().Floor);
+        Assert.Contains("floor label: FLOOR 2", view);
+        Assert.Equal(2, save.Floor());
+        Assert.Equal(1, save.GetCoin());
+        Assert.Equal(1, session.Find<Hero>().GetCoin());
+        Assert.DoesNotContain("exception", view);
+    }
+
+}
