@@ -165,6 +165,9 @@ public class TownJobsTests : JobTest
         Assert.Contains("OnPurchaseFailed", view);
         Assert.False(Save.HasSkill7());
         Assert.Contains("Defense +10% | Raises your defense by 10%. | $0.99", view);
+        // Only a test's own call makes a purchase go through; Purchaser then grants the skill.
+        UnityEngine.Purchasing.StoreStandIn.CompletePurchaseForTest(CompleteProject.Purchaser.Product_Skill_07);
+        Assert.True(Save.HasSkill7());
 
         view = Play("click close list", "click restore");
         Assert.Contains("dialog: Restore purchases -- No purchases could be restored.", view);

@@ -126,11 +126,6 @@ namespace UnityEngine
             Engine.Record("sound", clip == null ? "" : clip.name);
         }
 
-        public void PlayDelayed(float delay)
-        {
-            Play();
-        }
-
         public void Stop()
         {
             isPlaying = false;

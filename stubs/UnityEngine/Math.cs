@@ -252,7 +252,6 @@ namespace UnityEngine
         }
 
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-        public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
     }
 
     public struct Rect

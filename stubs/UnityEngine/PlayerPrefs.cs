@@ -50,11 +50,6 @@ namespace UnityEngine
             prefs.strings.Remove(key);
         }
 
-        public static void DeleteAll()
-        {
-            prefs = new Stored();
-        }
-
         public static void SetInt(string key, int value)
         {
             DeleteKey(key);
