@@ -15,8 +15,7 @@ namespace UnityEngine
         // A pinhole projection with a 60 degree vertical field of view onto the screen's pixels.
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            Quaternion r = transform.rotation;
-            Vector3 v = new Quaternion(-r.x, -r.y, -r.z, r.w) * (position - transform.position);
+            Vector3 v = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             float scale = Screen.height / 2f / (float)System.Math.Tan(System.Math.PI / 6);
             return new Vector3(Screen.width / 2f + v.x / v.z * scale, Screen.height / 2f + v.y / v.z * scale, v.z);
         }
@@ -66,16 +65,12 @@ namespace UnityEngine
     {
         public float duration { get; set; } = 1f;
 
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 
@@ -118,17 +113,13 @@ namespace UnityEngine
 
         public bool loop { get; set; }
 
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
             Engine.Record("sound", clip == null ? "" : clip.name);
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 

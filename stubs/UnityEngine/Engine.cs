@@ -210,8 +210,7 @@ namespace UnityEngine
         {
             MonoBehaviour b = c as MonoBehaviour;
             if (b == null || c.gameObject.isPrefab || !c.gameObject.activeInHierarchy) return;
-            if (building) pendingAwake.Add(b);
-            else Awake(b);
+            AwakeOrDefer(b);
         }
 
         // Called when go's own active flag or its parent changed; was = its activeInHierarchy before.
@@ -234,13 +233,17 @@ namespace UnityEngine
             {
                 foreach (Component c in g.components.ToArray())
                 {
-                    if (c is MonoBehaviour b && !b.awoken)
-                    {
-                        if (building) { if (!pendingAwake.Contains(b)) pendingAwake.Add(b); }
-                        else Awake(b);
-                    }
+                    if (c is MonoBehaviour b && !b.awoken) AwakeOrDefer(b);
                 }
             }
+        }
+
+        // Awake at once, or, during a scene build, once the builder has wired the fields (LoadScene
+        // wakes each pending behaviour once).
+        private static void AwakeOrDefer(MonoBehaviour b)
+        {
+            if (building) pendingAwake.Add(b);
+            else Awake(b);
         }
 
         private static void Awake(MonoBehaviour b)
@@ -367,26 +370,14 @@ namespace UnityEngine
                 if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) { co.done = true; return; }
                 if (FrameCount < co.resumeFrame) return;
                 if (time < co.resumeTime - 1e-6) return;
-                if (co.waitFor != null && !co.waitFor.done) return;
-                if (co.waitOperation != null && !co.waitOperation.isDone) return;
             }
             co.resumeFrame = 0;
             co.resumeTime = 0;
-            co.waitFor = null;
-            co.waitOperation = null;
             try
             {
                 if (!co.routine.MoveNext())
                 {
                     co.done = true;
-                    // A routine waiting on this one goes on in the same frame, as in Unity.
-                    if (!first)
-                    {
-                        foreach (Coroutine waiting in coroutines.ToArray())
-                        {
-                            if (waiting.waitFor == co && !waiting.done) Advance(waiting, false);
-                        }
-                    }
                     return;
                 }
             }
@@ -402,18 +393,6 @@ namespace UnityEngine
             {
                 co.resumeTime = time + wait.seconds;
                 co.resumeFrame = FrameCount + 1;
-            }
-            else if (y is Coroutine inner)
-            {
-                co.waitFor = inner;
-            }
-            else if (y is IEnumerator nested)
-            {
-                co.waitFor = StartCoroutine(co.owner, nested);
-            }
-            else if (y is AsyncOperation op)
-            {
-                co.waitOperation = op;
             }
             else
             {
@@ -493,11 +472,7 @@ namespace UnityEngine
                 if (!copy.activeInHierarchy) continue;
                 foreach (Component c in copy.components.ToArray())
                 {
-                    if (c is MonoBehaviour b && !b.awoken)
-                    {
-                        if (building) pendingAwake.Add(b);
-                        else Awake(b);
-                    }
+                    if (c is MonoBehaviour b && !b.awoken) AwakeOrDefer(b);
                 }
             }
             return (T)map[original];

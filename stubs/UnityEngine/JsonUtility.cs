@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.JsonUtility.ToJson and UnityEngine.SerializeField: writes an object's
+// Stand-in for UnityEngine.JsonUtility.ToJson: writes an object's
 // serialized fields the way Unity does: compact, base class fields first, in declaration order;
-// public fields and [SerializeField] private ones, not static, const, readonly or [NonSerialized];
+// public fields, not static, const, readonly or [NonSerialized];
 // bools as true/false, enums as their number, floats like 1.5 (a whole float as 1.0), a null
 // string as "", nested [Serializable] objects (a null one written with its default fields),
 // arrays and lists as JSON arrays.
@@ -13,11 +13,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
-    }
-
     public static class JsonUtility
     {
         public static string ToJson(object obj)
@@ -59,7 +54,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) { continue; }
-                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) { continue; }
+                    if (!f.IsPublic) { continue; }
                     if (!IsSerializable(f.FieldType)) { continue; }
                     fields.Add(f);
                 }

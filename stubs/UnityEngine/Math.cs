@@ -146,6 +146,12 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
+        // The inverse of a unit rotation (its conjugate).
+        internal static Quaternion Inverse(Quaternion q)
+        {
+            return new Quaternion(-q.x, -q.y, -q.z, q.w);
+        }
+
         /// <summary>
         /// Unity's order: z degrees about z, then x about x, then y about y.
         /// </summary>

@@ -1,4 +1,5 @@
-// Stands in for UnityEngine.MonoBehaviour and its coroutines (Coroutine, YieldInstruction, WaitForSeconds).
+// Stands in for UnityEngine.MonoBehaviour and its coroutines (Coroutine, WaitForSeconds; the game yields only
+// null and WaitForSeconds).
 // The frame loop that calls Awake/Start/Update and steps coroutines is Engine.
 using System.Collections;
 using System.Reflection;
@@ -27,11 +28,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
@@ -39,11 +36,9 @@ namespace UnityEngine
         // What the routine waits for before its next step.
         internal int resumeFrame;
         internal double resumeTime;
-        internal Coroutine waitFor;
-        internal AsyncOperation waitOperation;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
 

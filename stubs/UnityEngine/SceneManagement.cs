@@ -2,7 +2,7 @@
 // Scenes are the builders the host registers with Engine.RegisterScene; loads happen at the end of a frame.
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal string sceneName;
         internal int frame;

@@ -48,13 +48,13 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return parentTransform == null ? localPos : parentTransform.position + parentTransform.rotation * localPos; }
-            set { localPos = parentTransform == null ? value : Inverse(parentTransform.rotation) * (value - parentTransform.position); }
+            set { localPos = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * (value - parentTransform.position); }
         }
 
         public Quaternion rotation
         {
             get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
-            set { localRot = parentTransform == null ? value : Inverse(parentTransform.rotation) * value; }
+            set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
         public Vector3 eulerAngles
@@ -81,11 +81,6 @@ namespace UnityEngine
         public void Rotate(float xAngle, float yAngle, float zAngle)
         {
             localRot = localRot * Quaternion.Euler(xAngle, yAngle, zAngle);
-        }
-
-        private static Quaternion Inverse(Quaternion q)
-        {
-            return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
     }
 }
