@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -273,22 +272,9 @@ public class Session
     /// </summary>
     static void Broadcast(string message, object arg)
     {
-        foreach (MonoBehaviour b in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+        foreach (GameObject go in Engine.SceneObjects)
         {
-            for (Type t = b.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                MethodInfo m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (m == null) continue;
-                try
-                {
-                    m.Invoke(b, arg == null ? null : new[] { arg });
-                }
-                catch (TargetInvocationException e)
-                {
-                    Engine.Record("log", "exception " + e.InnerException);
-                }
-                break;
-            }
+            go.SendMessage(message, arg);
         }
     }
 
