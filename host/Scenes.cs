@@ -255,7 +255,7 @@ public static class Scenes
 
         GameObject credits = new GameObject("Credits");
         TextMesh text = credits.AddComponent<TextMesh>();
-        text.text = "Dungeon Quest\n\nThanks for playing";
+        text.text = "Credits\n\nThanks for playing";
 
         Ending ending = new GameObject("Ending").AddComponent<Ending>();
         ending.text = text;

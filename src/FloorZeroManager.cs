@@ -617,8 +617,8 @@ public class FloorZeroManager : MonoBehaviour
 
     private void OnApplicationPause(bool pauseStatus)
     {
-        // Saving on pause or quit only happens while the opening is still playing.
-        if (!goToDungeon && opening && pauseStatus && saveData != null && hero != null)
+        // Saving on pause or quit waits until the opening has set the hero up.
+        if (!goToDungeon && !opening && pauseStatus && saveData != null && hero != null)
         {
             SaveUserData();
         }
@@ -630,7 +630,7 @@ public class FloorZeroManager : MonoBehaviour
 
     private void OnApplicationQuit()
     {
-        if (!goToDungeon && opening && saveData != null && hero != null)
+        if (!goToDungeon && !opening && saveData != null && hero != null)
         {
             SaveUserData();
         }

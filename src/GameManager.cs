@@ -1065,6 +1065,7 @@ public class GameManager : MonoBehaviour
     {
         saveData.Return();
         saveData.SaveItems(hero);
+        saveData.SaveHero(hero);
         saveData.DeleteHero();
         saveData.DeleteMap();
         saveData.SaveFloor(1);

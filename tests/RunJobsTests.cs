@@ -255,13 +255,17 @@ public class RunJobsTests : JobTest
     }
 
     [Fact]
-    public void Job25_TheBookOnFloor100EndsTheRunAndTheCreditsScroll()
+    public void Job25_TheBookOnFloor100EndsTheRun_TheCreditsScroll_AKeyReturnsToTownWithTheBag()
     {
         Start();
         session.Find<SaveData>().SaveFloor(100);
+        session.Find<Hero>().AddItem(session.Find<GameData>().GetItem(50));
         Do("click No", "up", "up", "up", "up");
         Assert.Equal(100, session.Find<GameManager>().Floor);
+        // The herb carried in is used up on the way.
+        Do("click items", "click Herb", "click Use");
         Guard(5);
+        List<Item> bag = session.Find<Hero>().GetItems();
         Vector3 book = session.Find<GameManager>().items.First(i => i.itemType == DungeonObjectBuilder.End_BOOK).transform.position;
         Walk((int)book.x, (int)book.z, v => false);
 
@@ -270,6 +274,9 @@ public class RunJobsTests : JobTest
         float y = session.Find<TextMesh>().transform.position.y;
         Do("wait 2");
         Assert.True(session.Find<TextMesh>().transform.position.y > y);
+        Do("wait 2", "key Space");
+        Assert.Equal("Floor0", session.Scene);
+        Assert.Equal(bag.Select(i => i.name_u), session.Find<Hero>().GetItems().Select(i => i.name_u));
         NoException();
     }
 

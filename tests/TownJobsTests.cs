@@ -171,6 +171,11 @@ public class TownJobsTests : JobTest
 
         view = Play("click close list", "click restore");
         Assert.Contains("dialog: Restore purchases -- No purchases could be restored.", view);
+
+        // Quitting in town keeps the books spent.
+        Play("quit");
+        Start();
+        Assert.Equal(0, Hero.GetBook());
     }
 
     [Fact]
@@ -225,8 +230,11 @@ public class TownJobsTests : JobTest
         Assert.Equal(300, Hero.GetCoin());
         Assert.Contains("mail (off)", view);
 
-        Restart();
+        // Quitting in town keeps the coins won.
+        Play("quit");
+        Start();
         view = Play("wait 6");
         Assert.Contains("mail (off)", view);
+        Assert.Equal(300, Hero.GetCoin());
     }
 }
