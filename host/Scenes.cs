@@ -251,7 +251,7 @@ public static class Scenes
 
         GameObject music = new GameObject("Music");
         AudioSource source = music.AddComponent<AudioSource>();
-        source.clip = new AudioClip("Ending");
+        source.clip = Resources.Load<AudioClip>("Ending");
 
         GameObject credits = new GameObject("Credits");
         TextMesh text = credits.AddComponent<TextMesh>();

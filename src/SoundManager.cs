@@ -100,7 +100,7 @@ public static class SoundManager {
 		if (!useBGM) return;
 		GetPlayer ();
 		bgmSource.Stop ();
-		bgmSource.clip = AudioClip.Create (bgm.ToString ());
+		bgmSource.clip = Resources.Load<AudioClip> (bgm.ToString ());
 		bgmSource.volume = BGMVolume;
 		bgmSource.Play ();
 	}
@@ -141,7 +141,7 @@ public static class SoundManager {
 		AudioSource source;
 		if (!seSources.TryGetValue (se, out source)) {
 			source = player.gameObject.AddComponent<AudioSource> ();
-			source.clip = AudioClip.Create (se.ToString ());
+			source.clip = Resources.Load<AudioClip> (se.ToString ());
 			seSources.Add (se, source);
 		}
 		source.volume = volume;

@@ -31,11 +31,6 @@ namespace UnityEngine
             return owner.GetComponentInChildren<T>();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            return owner.GetComponentsInChildren<T>(includeInactive);
-        }
-
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)

@@ -94,15 +94,6 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public AudioClip(string name)
-        {
-            this.name = name;
-        }
-
-        public static AudioClip Create(string name)
-        {
-            return new AudioClip(name);
-        }
     }
 
     public class AudioSource : Behaviour

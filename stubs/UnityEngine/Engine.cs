@@ -23,7 +23,7 @@ namespace UnityEngine
         // Scaled game time in seconds (Time.fixedTime).
         internal static double time;
 
-        public static int FrameCount { get; private set; }
+        private static int FrameCount { get; set; }
 
         public static IEnumerable<GameObject> SceneObjects
         {

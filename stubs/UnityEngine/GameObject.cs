@@ -56,7 +56,7 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public Component AddComponent(System.Type componentType)
+        private Component AddComponent(System.Type componentType)
         {
             Component c = (Component)System.Activator.CreateInstance(componentType, true);
             c.owner = this;
@@ -74,7 +74,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T GetComponentInChildren<T>()
+        internal T GetComponentInChildren<T>()
         {
             foreach (GameObject go in Hierarchy(false))
             {
@@ -114,7 +114,7 @@ namespace UnityEngine
             }
         }
 
-        public static GameObject Find(string name)
+        internal static GameObject Find(string name)
         {
             foreach (GameObject go in Engine.SceneObjects)
             {

@@ -88,11 +88,6 @@ namespace UnityEngine
             return !(x == y);
         }
 
-        public static implicit operator bool(Object exists)
-        {
-            return (object)exists != null && IsAlive(exists);
-        }
-
         public override bool Equals(object other)
         {
             Object o = other as Object;

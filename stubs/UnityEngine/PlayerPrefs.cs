@@ -68,7 +68,7 @@ namespace UnityEngine
             prefs.strings[key] = value;
         }
 
-        public static int GetInt(string key, int defaultValue)
+        static int GetInt(string key, int defaultValue)
         {
             int value;
             return prefs.ints.TryGetValue(key, out value) ? value : defaultValue;
@@ -79,7 +79,7 @@ namespace UnityEngine
             return GetInt(key, 0);
         }
 
-        public static float GetFloat(string key, float defaultValue)
+        static float GetFloat(string key, float defaultValue)
         {
             float value;
             return prefs.floats.TryGetValue(key, out value) ? value : defaultValue;
@@ -90,7 +90,7 @@ namespace UnityEngine
             return GetFloat(key, 0f);
         }
 
-        public static string GetString(string key, string defaultValue)
+        static string GetString(string key, string defaultValue)
         {
             string value;
             return prefs.strings.TryGetValue(key, out value) ? value : defaultValue;

@@ -22,12 +22,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The seed last given to InitState (or set here).
+        /// The seed last given to InitState.
         /// </summary>
         public static int seed
         {
             get { return lastSeed; }
-            set { InitState(value); }
         }
 
         static uint Next()

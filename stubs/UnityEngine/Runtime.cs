@@ -129,6 +129,14 @@ namespace UnityEngine
 
     public static class Resources
     {
+        /// <summary>
+        /// The game loads only sound clips: a clip named by its path.
+        /// </summary>
+        public static T Load<T>(string path) where T : Object
+        {
+            return new AudioClip { name = path } as T;
+        }
+
         public static AsyncOperation UnloadUnusedAssets()
         {
             AsyncOperation op = new AsyncOperation();

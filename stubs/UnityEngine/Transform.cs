@@ -16,7 +16,7 @@ namespace UnityEngine
             set { SetParent(value); }
         }
 
-        public void SetParent(Transform p)
+        private void SetParent(Transform p)
         {
             Vector3 pos = position;
             Quaternion rot = rotation;
@@ -37,12 +37,6 @@ namespace UnityEngine
         public Transform GetChild(int index)
         {
             return children[index];
-        }
-
-        public Vector3 localPosition
-        {
-            get { return localPos; }
-            set { localPos = value; }
         }
 
         public Vector3 position
