@@ -72,13 +72,13 @@ public class GameMenuScrollView : MonoBehaviour {
     SoundManager.PlaySE(SoundManager.SE.BUTTON_TAB);
     Hero hero = FindObjectOfType<Hero>();
     if (hero.GetCrystal() >= GetUseCrystalCount()) {
-      dialog.SetText("Return to town", string.Format("Use {0} crystals to go back to town with everything you carry?", GetUseCrystalCount()));
+      dialog.SetText(TextManager.GetMessageTitle(TextManager.Message.Return_Town_OK), string.Format(TextManager.GetMessageDescription(TextManager.Message.Return_Town_OK), GetUseCrystalCount()));
       dialog.SetDialogButtonC(false, null);
       dialog.SetDialogButtonL(true, TextManager.GetButtonText(TextManager.Button.YES));
       dialog.SetDialogButtonR(true, TextManager.GetButtonText(TextManager.Button.NO));
       dialog.ShowDialog(OnReturnClicked);
     } else {
-      dialog.SetText("Return to town", string.Format("Going back to town needs {0} crystals. You have {1}.", GetUseCrystalCount(), hero.GetCrystal()));
+      dialog.SetText(TextManager.GetMessageTitle(TextManager.Message.Return_Town_NG), string.Format(TextManager.GetMessageDescription(TextManager.Message.Return_Town_NG), GetUseCrystalCount(), hero.GetCrystal()));
       dialog.SetDialogButtonC(true, TextManager.GetButtonText(TextManager.Button.YES));
       dialog.SetDialogButtonL(false, null);
       dialog.SetDialogButtonR(false, null);
@@ -97,7 +97,7 @@ public class GameMenuScrollView : MonoBehaviour {
 
   public void ShowAdDialog() {
     SoundManager.PlaySE(SoundManager.SE.BUTTON_TAB);
-    dialog.SetText("Mail", "Watch an ad to receive crystals?");
+    dialog.SetText(TextManager.GetMessageTitle(TextManager.Message.Dialog_Get_Crystal), TextManager.GetMessageDescription(TextManager.Message.Dialog_Get_Crystal));
     dialog.SetDialogButtonC(false, null);
     dialog.SetDialogButtonL(true, TextManager.GetButtonText(TextManager.Button.WATCH));
     dialog.SetDialogButtonR(true, TextManager.GetButtonText(TextManager.Button.NO));

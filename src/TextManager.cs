@@ -50,6 +50,9 @@ public static class TextManager {
 		Tips6,
 		Tips7,
 		Tips8,
+		Return_Town_OK,
+		Return_Town_NG,
+		Dialog_Get_Crystal,
 	}
 
 	public enum Status {
@@ -108,6 +111,9 @@ public static class TextManager {
 		case Message.Tips6: return "Wizard's tip 6";
 		case Message.Tips7: return "Wizard's tip 7";
 		case Message.Tips8: return "Wizard's tip 8";
+		case Message.Return_Town_OK: return "Return to town";
+		case Message.Return_Town_NG: return "Return to town";
+		case Message.Dialog_Get_Crystal: return "Mail";
 		}
 		return string.Empty;
 	}
@@ -141,6 +147,9 @@ public static class TextManager {
 		case Message.Tips6: return "Monsters move each time you take a step. Think before you walk.";
 		case Message.Tips7: return "Beyond the tenth floor some floors are dark. Keep your wits about you.";
 		case Message.Tips8: return "A surrogate book takes a deadly blow in your place, once.";
+		case Message.Return_Town_OK: return "Use {0} crystals to go back to town with everything you carry?";
+		case Message.Return_Town_NG: return "Going back to town needs {0} crystals. You have {1}.";
+		case Message.Dialog_Get_Crystal: return "Watch an ad to receive crystals?";
 		}
 		return string.Empty;
 	}
