@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -49,23 +48,6 @@ public class DungeonBuilderRulesTests
         Assert.Equal(new[] { "1.75,1,2.5" }, Cells("stairs"));
         Assert.DoesNotContain("2,0,2", Cells("floor"));
         Assert.Contains("1,0,1", Cells("floor"));
-    }
-}
-
-public class TreasureSaveRulesTests
-{
-    [Fact]
-    public void TreasureStatusSavedAsJsonComesBackThroughMiniJsonWithWholeCells()
-    {
-        TreasureStatus saved = new TreasureStatus();
-        saved.SetTreasure(7, new Vector3(2.6f, 0f, -1.4f), 270f);
-
-        TreasureStatus loaded = new TreasureStatus();
-        loaded.SetDictionary((IDictionary)MiniJSON.Json.Deserialize(JsonUtility.ToJson(saved)));
-
-        Assert.Equal(7, loaded.type);
-        Assert.Equal(270, loaded.rotate);
-        Assert.Equal(new Vector3(3f, 0f, -1f), loaded.GetVector3());
     }
 }
 

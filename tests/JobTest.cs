@@ -22,14 +22,17 @@ public abstract class JobTest : IDisposable
     }
 
     /// <summary>
-    /// Types the commands in turn and returns what the last one printed.
+    /// Types the commands in turn, failing on any exception a command logged, and returns
+    /// everything they printed, so that no event is missed.
     /// </summary>
     protected string Play(params string[] commands)
     {
-        string printed = null;
+        string printed = "";
         foreach (string command in commands)
         {
-            printed = session.Run(command);
+            string one = session.Run(command);
+            Assert.DoesNotContain("log: exception", one);
+            printed += one;
         }
         return printed;
     }

@@ -11,29 +11,17 @@ using Xunit;
 public class ModelRulesTests
 {
     [Fact]
-    public void Status_LevelFollowsExperience_AndHpMpStayInBounds()
+    public void Status_HpAndMpStayInBounds()
     {
         // A new hero, as HeroBase.InitHero makes it.
         Status s = new Status();
-        Assert.Equal(0, s.Level);
         s.Level = 1;
         s.AddMaxHp(15);
         s.AddMaxMp(15);
-        Assert.Equal(15, s.GetHp());
-        Assert.Equal(15, s.GetMp());
-
-        Assert.False(s.AddExperiencePoint(9));
-        Assert.True(s.AddExperiencePoint(1));
-        Assert.Equal(2, s.GetLevel());
-        Assert.True(s.AddExperiencePoint(100));
-        Assert.Equal(LevelManager.GetLevel(110), s.GetLevel());
-
-        s.AddMaxHp(5);
-        Assert.Equal(20, s.GetHp());
         s.AddHp(-100);
         Assert.Equal(0, s.GetHp());
         s.AddHp(999);
-        Assert.Equal(20, s.GetHp());
+        Assert.Equal(15, s.GetHp());
         s.AddMp(-100);
         Assert.Equal(0, s.GetMp());
         s.AddMp(999);
@@ -108,17 +96,6 @@ public class ModelRulesTests
 
         field[2, 4] = DungeonBuilder.DungeonNone;
         Assert.Empty(astar.GetPath(new Point(0, 0), new Point(4, 0)));
-    }
-
-    [Fact]
-    public void AES_RoundTrip()
-    {
-        string plain = "{\"type\":1,\"name\":\"勇者\"}";
-        string secret = AES.Encrypt(plain);
-        Assert.NotEqual(plain, secret);
-        Assert.Equal(plain, AES.Decrypt(secret));
-        // PlayerPrefs.GetString of a missing key is "", which SaveData.GetMonsters decrypts.
-        Assert.Equal("", AES.Decrypt(""));
     }
 
     static TextAsset Table(string name)

@@ -13,36 +13,12 @@ using Xunit;
 public class RunJobsTests : JobTest
 {
     /// <summary>
-    /// Everything the commands printed, so that a test can look for exceptions at its end.
-    /// </summary>
-    readonly StringBuilder seen = new StringBuilder();
-
-    string Do(params string[] commands)
-    {
-        string printed = Play(commands);
-        seen.Append(printed);
-        return printed;
-    }
-
-    string Look()
-    {
-        string view = session.View();
-        seen.Append(view);
-        return view;
-    }
-
-    void NoException()
-    {
-        Assert.DoesNotContain("exception", seen.ToString());
-    }
-
-    /// <summary>
     /// A new game walked into the dungeon, its first hints (settings, then mail) closed.
     /// </summary>
     void Dungeon()
     {
         Start();
-        Do("click No", "up", "up", "up", "up", "click Yes", "wait 3", "click Yes");
+        Play("click No", "up", "up", "up", "up", "click Yes", "wait 3", "click Yes");
     }
 
     /// <summary>
@@ -56,40 +32,33 @@ public class RunJobsTests : JobTest
     static readonly (string dir, int dx, int dz)[] Steps = { ("up", 0, 1), ("down", 0, -1), ("left", -1, 0), ("right", 1, 0) };
 
     /// <summary>
-    /// Steps along a shortest way to the cell (around chests and stairs; monsters in the way are
-    /// bumped), closing hints, until the hero is there, the scene changes or done says so.
+    /// Steps along the game's own shortest path (AStar) to the cell, around chests and stairs
+    /// (monsters in the way are bumped), closing hints, until the hero is there, the scene changes
+    /// or done says so.
     /// </summary>
     string Walk(int x, int z, Func<string, bool> done)
     {
-        string view = Look();
+        GameManager gm = session.Find<GameManager>();
+        DungeonMaker maker = session.Find<DungeonMaker>();
+        int[,] field = new int[48, 90];
+        for (int fx = 0; fx < 48; fx++)
+            for (int fz = 0; fz < 90; fz++)
+                field[fx, fz] = maker.CanMove(fx, fz) && !maker.IsStair(fx, fz) && !gm.HaveTreasureBoxs(fx, fz) ? 1 : 0;
+        AStar astar = new GameObject("walk").AddComponent<AStar>();
+        astar.SetField(field, 48, 90);
+        string view = Play("show");
         for (int n = 0; n < 300 && session.Scene == "Game" && !done(view); n++)
         {
             if (view.Contains("hint: "))
             {
-                view = Do("click Yes");
+                view = Play("click Yes");
                 continue;
             }
-            GameManager gm = session.Find<GameManager>();
-            DungeonMaker maker = session.Find<DungeonMaker>();
             Vector3 p = gm.hero.GetMoveTarget();
-            (int, int) hero = ((int)Mathf.Round(p.x), (int)Mathf.Round(p.z));
-            if (hero == (x, z)) break;
-            Dictionary<(int, int), int> far = new Dictionary<(int, int), int> { [(x, z)] = 0 };
-            Queue<(int x, int z)> queue = new Queue<(int, int)>();
-            queue.Enqueue((x, z));
-            while (queue.Count > 0)
-            {
-                var c = queue.Dequeue();
-                foreach (var s in Steps)
-                {
-                    (int, int) d = (c.x + s.dx, c.z + s.dz);
-                    if (far.ContainsKey(d) || !maker.CanMove(d.Item1, d.Item2) || maker.IsStair(d.Item1, d.Item2) || gm.HaveTreasureBoxs(d.Item1, d.Item2)) continue;
-                    far[d] = far[c] + 1;
-                    queue.Enqueue(d);
-                }
-            }
-            view = Do(Steps.Where(s => far.ContainsKey((hero.Item1 + s.dx, hero.Item2 + s.dz)))
-                .OrderBy(s => far[(hero.Item1 + s.dx, hero.Item2 + s.dz)]).First().dir);
+            Point hero = new Point((int)Mathf.Round(p.x), (int)Mathf.Round(p.z));
+            if (hero.X == x && hero.Y == z) break;
+            Point next = astar.GetPath(hero, new Point(x, z))[0];
+            view = Play(Steps.First(s => s.dx == next.X - hero.X && s.dz == next.Y - hero.Y).dir);
         }
         return view;
     }
@@ -121,22 +90,21 @@ public class RunJobsTests : JobTest
     {
         Dungeon();
         string built = Floor();
-        Do("down", "down");
+        Play("down", "down");
         session.Find<Hero>().AddItem(session.Find<GameData>().GetItem(17));
-        Do("pause");
+        Play("pause");
         string saved = Floor();
         Assert.NotEqual(built, saved);
 
         Start();
-        Look();
+        Play("show");
         Assert.Equal("Game", session.Scene);
         Assert.Equal(saved, Floor());
 
         // The reset scroll rebuilds the floor as it was first laid out, and is used up.
-        Do("click items", "click Scroll of Reset", "click Use");
+        Play("click items", "click Scroll of Reset", "click Use");
         Assert.Equal(built, Floor());
         Assert.Empty(session.Find<Hero>().GetItems());
-        NoException();
     }
 
     [Fact]
@@ -148,21 +116,20 @@ public class RunJobsTests : JobTest
         hero.AddBook(5);
         hero.AddItem(session.Find<GameData>().GetItem(3));
         hero.MagicDamage(0, 999, 1, 0, "Orc");
-        Assert.Contains("dialog: You have fallen", Do("wait 3"));
-        Do("click Watch");
+        Assert.Contains("dialog: You have fallen", Play("wait 3"));
+        Play("click Watch");
         Assert.Equal("Floor0", session.Scene);
         hero = session.Find<Hero>();
         Assert.Equal((4, 2, 0), (hero.GetCoin(), hero.GetBook(), hero.GetItems().Count));
 
-        Do("up", "up", "up", "up");
+        Play("up", "up", "up", "up");
         hero = session.Find<Hero>();
         hero.AddItem(session.Find<GameData>().GetItem(3));
         hero.MagicDamage(0, 999, 1, 0, "Orc");
-        Do("wait 3", "click No");
+        Play("wait 3", "click No");
         Assert.Equal("Floor0", session.Scene);
         hero = session.Find<Hero>();
         Assert.Equal((0, 0, 0), (hero.GetCoin(), hero.GetBook(), hero.GetItems().Count));
-        NoException();
     }
 
     [Fact]
@@ -175,12 +142,11 @@ public class RunJobsTests : JobTest
         hero.AddItem(data.GetItem(3));
         hero.AddEquipment(data.GetEquipmentList()[0]);
         // The mail's ad gives the crystals.
-        Do("click mail", "click Watch", "click crystal", "click Yes");
+        Play("click mail", "click Watch", "click crystal", "click Yes");
         Assert.Equal("Floor0", session.Scene);
-        string view = Do("click items");
+        string view = Play("click items");
         Assert.Contains("coins 9  books 0  crystals 0  bag 2/30", view);
         Assert.Contains("1. " + data.GetItem(3).name_u, view);
-        NoException();
     }
 
     [Fact]
@@ -188,7 +154,7 @@ public class RunJobsTests : JobTest
     {
         Dungeon();
         DungeonMaker maker = session.Find<DungeonMaker>();
-        Assert.Contains("minimap: 0 cells drawn", Look());
+        Assert.Contains("minimap: 0 cells drawn", Play("show"));
         int sx = 0, sz = 0;
         for (int x = 0; x < 48; x++) for (int z = 0; z < 90; z++) if (maker.IsStair(x, z)) (sx, sz) = (x, z);
         Guard(15);
@@ -198,60 +164,57 @@ public class RunJobsTests : JobTest
         Vector3 p = session.Find<Hero>().GetMoveTarget();
         Assert.Equal(new Color(0.25f, 1f, 1f, 1f), map.GetPixel(sx, sz));
         Assert.Equal(new Color(1f, 0.25f, 0.25f, 1f), map.GetPixel((int)p.x, (int)p.z));
-        NoException();
     }
 
     [Fact]
     public void Job23_SettingsAreSavedAndTakenUpByTheNextStart_StatusPanelOpensAndCloses()
     {
         Dungeon();
-        Do("click settings", "click speed", "click bgm", "click se", "click arrow", "click zoom", "click difficulty", "click close settings", "quit");
+        Play("click settings", "click speed", "click bgm", "click se", "click arrow", "click zoom", "click difficulty", "click close settings", "quit");
         Start();
         SaveData save = session.Find<SaveData>();
         Assert.Equal((2f, false, false, false, 5f, SaveData.Difficulty.Nomal),
             (save.GetGameSpeed(), save.IsGameBGM(), save.IsGameSE(), save.UseArrow(), save.GameZoom(), save.GetDifficulty()));
         Assert.Equal(2f, Time.timeScale);
-        Assert.DoesNotContain(", up,", Look());
+        Assert.DoesNotContain(", up,", Play("show"));
 
-        Assert.Contains("status panel: attack 5", Do("click status"));
-        Assert.DoesNotContain("status panel", Do("click close status"));
-        NoException();
+        Assert.Contains("status panel: attack 5", Play("click status"));
+        Assert.DoesNotContain("status panel", Play("click close status"));
     }
 
     [Fact]
     public void Job24_EachHintShowsTheFirstTimeOnly()
     {
         Start();
-        Assert.Contains("hint: Settings", Do("click No", "up", "up", "up", "up"));
-        Assert.Contains("hint: Mail", Do("click Yes", "wait 3"));
-        Do("click Yes");
+        Assert.Contains("hint: Settings", Play("click No", "up", "up", "up", "up"));
+        Assert.Contains("hint: Mail", Play("click Yes", "wait 3"));
+        Play("click Yes");
 
         Hero hero = session.Find<Hero>();
         GameData data = session.Find<GameData>();
         hero.AddItem(new ItemStatus { itemType = DungeonObjectBuilder.Scroll });
-        Assert.Contains("hint: Items", Look());
-        Do("click Yes");
+        Assert.Contains("hint: Items", Play("show"));
+        Play("click Yes");
         hero.AddItem(new ItemStatus { itemType = DungeonObjectBuilder.Scroll });
-        Assert.DoesNotContain("hint:", Do("show"));
+        Assert.DoesNotContain("hint:", Play("show"));
 
         hero.AddCrystal(session.Find<GameMenuScrollView>().GetUseCrystalCount() - 1);
         hero.AddItem(new ItemStatus { itemType = DungeonObjectBuilder.Gem });
-        Assert.Contains("hint: Crystals", Look());
-        Do("click Yes");
+        Assert.Contains("hint: Crystals", Play("show"));
+        Play("click Yes");
 
         Equipment sword = data.GetEquipmentList()[0];
         hero.AddEquipment(sword);
-        Assert.Contains("hint: Status", Do("click items", "click " + sword.name_u, "click Equip"));
-        Do("click Yes");
+        Assert.Contains("hint: Status", Play("click items", "click " + sword.name_u, "click Equip"));
+        Play("click Yes");
 
         // A spell in the save shows the magic hint at the next start; the game hint stays away.
         session.Find<SaveData>().BuyMagic(1);
-        Do("quit");
+        Play("quit");
         Start();
-        string view = Look();
+        string view = Play("show");
         Assert.Contains("hint: Magic", view);
         Assert.DoesNotContain("hint: Settings", view);
-        NoException();
     }
 
     [Fact]
@@ -260,10 +223,10 @@ public class RunJobsTests : JobTest
         Start();
         session.Find<SaveData>().SaveFloor(100);
         session.Find<Hero>().AddItem(session.Find<GameData>().GetItem(50));
-        Do("click No", "up", "up", "up", "up");
+        Play("click No", "up", "up", "up", "up");
         Assert.Equal(100, session.Find<GameManager>().Floor);
         // The herb carried in is used up on the way.
-        Do("click items", "click Herb", "click Use");
+        Play("click items", "click Herb", "click Use");
         Guard(5);
         List<Item> bag = session.Find<Hero>().GetItems();
         Vector3 book = session.Find<GameManager>().items.First(i => i.itemType == DungeonObjectBuilder.End_BOOK).transform.position;
@@ -272,28 +235,26 @@ public class RunJobsTests : JobTest
         Assert.Equal("Ending", session.Scene);
         Assert.True(session.Find<SaveData>().IsShowEnding());
         float y = session.Find<TextMesh>().transform.position.y;
-        Do("wait 2");
+        Play("wait 2");
         Assert.True(session.Find<TextMesh>().transform.position.y > y);
-        Do("wait 2", "key Space");
+        Play("wait 2", "key Space");
         Assert.Equal("Floor0", session.Scene);
         Assert.Equal(bag.Select(i => i.name_u), session.Find<Hero>().GetItems().Select(i => i.name_u));
-        NoException();
     }
 
     [Fact]
     public void Job26_PauseSchedulesTheRemindersAndTheRecordingButtonFollowsTheMovieSetting()
     {
         Dungeon();
-        Assert.DoesNotContain("recording button shown", Look());
-        string paused = Do("pause");
+        Assert.DoesNotContain("recording button shown", Play("show"));
+        string paused = Play("pause");
         foreach (int days in new[] { 1, 3, 5, 7, 10, 14 })
         {
             Assert.Contains("notification: " + days * 86400 + "s The dungeon awaits", paused);
         }
 
-        Do("resume", "click settings", "click movie", "click close settings", "quit");
+        Play("resume", "click settings", "click movie", "click close settings", "quit");
         Start();
-        Assert.Contains("recording button shown", Look());
-        NoException();
+        Assert.Contains("recording button shown", Play("show"));
     }
 }

@@ -18,20 +18,6 @@ public class TownJobsTests : JobTest
     }
 
     /// <summary>
-    /// Types the commands, as JobTest.Play does, and fails on any exception a command logged.
-    /// </summary>
-    new string Play(params string[] commands)
-    {
-        string printed = null;
-        foreach (string command in commands)
-        {
-            printed = session.Run(command);
-            Assert.DoesNotContain("log: exception", printed);
-        }
-        return printed;
-    }
-
-    /// <summary>
     /// Writes what the test put in the save and starts the game again on it.
     /// </summary>
     void Restart()
@@ -156,7 +142,8 @@ public class TownJobsTests : JobTest
         Save.AddBook(2);
         Restart();
 
-        string view = Play("click skills", "click Attack +10%");
+        Play("click skills");
+        string view = Play("click Attack +10%");
         Assert.True(Save.HasSkill1());
         Assert.Equal(0, Hero.GetBook());
         Assert.DoesNotContain("Attack +10%", view);
