@@ -108,7 +108,7 @@ public class Demon : Monster
 		}
 
 		// A panicked demon hits any monster on its next path cell instead of moving.
-		if (status.isPanic && gameManager.HaveMonster(path[0].X, path[0].Y)) {
+		if (status.isPanic && path.Count > 0 && gameManager.HaveMonster(path[0].X, path[0].Y)) {
 			var target = gameManager.GetMonster(path[0].X, path[0].Y);
 			AttackTo(path[0], target);
 			return 3f;
@@ -195,9 +195,7 @@ public class Demon : Monster
 		}
 		int damage = heroAttack - status.GetBaseDefense();
 		if (damage <= 0) {
-			if (Random.Range(0,damage) > damage/10) {
-				damage = 1;
-			}
+			damage = 1;
 		}
 		StartCoroutine(ShowDamageBar(interval, damage));
 		status.AddHp(-damage);

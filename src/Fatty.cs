@@ -86,7 +86,7 @@ public class Fatty : Monster {
 		Recover();
 		if(status.isStop || status.isSleeping) return 0;
 		// A panicked monster attacks any monster standing on its next step instead of moving.
-		if(status.isPanic && gameManager.HaveMonster(path[0].X, path[0].Y)) {
+		if(status.isPanic && path.Count > 0 && gameManager.HaveMonster(path[0].X, path[0].Y)) {
 			Monster monster = gameManager.GetMonster(path[0].X, path[0].Y);
 			AttackTo(path[0], monster);
 			// The caller gets 4 after any attack, 0.25 after a visible move near the hero, and 0
@@ -147,7 +147,7 @@ public class Fatty : Monster {
         // for Wind.
         if(type == 1 || type == 2) heroAttack = (int)(heroAttack * 1.5f);
 		int damage = heroAttack - status.GetBaseDefense();
-		if(damage <= 0 && Random.Range(0, damage) > damage / 10) damage = 1;
+		if(damage <= 0) damage = 1;
 		StartCoroutine(ShowDamageBar(interval, damage));
 		status.AddHp(-damage);
 		if(status.GetHp() > 0){

@@ -83,7 +83,7 @@ public class King : Monster {
 		Recover();
 		if(status.isStop || status.isSleeping) return 0;
 		// While panicked, it attacks a monster blocking its next step.
-		if(status.isPanic && gameManager.HaveMonster(path[0].X, path[0].Y)) {
+		if(status.isPanic && path.Count > 0 && gameManager.HaveMonster(path[0].X, path[0].Y)) {
 			Monster monster = gameManager.GetMonster(path[0].X, path[0].Y);
 			AttackTo(path[0], monster);
 			// Returns 4 after any attack, 0.25 after a visible move near the hero, and 0
@@ -143,7 +143,7 @@ public class King : Monster {
         // Fire x1.5, Sun x0.5, Wind x1.25, truncated; for example 101 Wind becomes 126.
         if(type == 1) heroAttack = (int)(heroAttack * 1.25f);
 		int damage = heroAttack - status.GetBaseDefense();
-		if(damage <= 0 && Random.Range(0, damage) > damage / 10) damage = 1;
+		if(damage <= 0) damage = 1;
 		StartCoroutine(ShowDamageBar(interval, damage));
 		status.AddHp(-damage);
 		if(status.GetHp() > 0){

@@ -106,9 +106,8 @@ public class MicroDragon : Monster {
 		}
 
 		// isPaniかつが勇者に隣接している時
-		if ( status.isPanic && gameManager.HaveMonster (path [0].X, path [0].Y) ) {
-			// While panicking, path[0] is read unchecked, so path must hold at least one step.
-			// Whatever monster stands on that step is attacked instead of moving.
+		if ( status.isPanic && path.Count > 0 && gameManager.HaveMonster (path [0].X, path [0].Y) ) {
+			// Whatever monster stands on the first step is attacked instead of moving.
 			var monster = gameManager.GetMonster (path [0].X, path [0].Y);
 			AttackTo (path [0], monster);
 			return 3.0f;
@@ -184,7 +183,7 @@ public class MicroDragon : Monster {
 		// deals 8 against defense 4.
 		heroAttack = (int)( (float)heroAttack * 2.0f );
 		int score = heroAttack - status.GetBaseDefense();
-		if (score <= 0 &&  Random.Range (0, score) > score / 10) {
+		if (score <= 0) {
 			score = 1;
 		}
 		

@@ -100,8 +100,7 @@ public class MicroGhost : Monster {
 		}
 		
 		// isPaniかつが勇者に隣接している時
-		if ( status.isPanic && gameManager.HaveMonster (path [0].X, path [0].Y) ) {
-			// path[0] is read unchecked while panicking, so path must not be empty here.
+		if ( status.isPanic && path.Count > 0 && gameManager.HaveMonster (path [0].X, path [0].Y) ) {
 			var monster = gameManager.GetMonster (path [0].X, path [0].Y);
 			AttackTo (path [0], monster);
 			return 3.0f;
@@ -176,7 +175,7 @@ public class MicroGhost : Monster {
 		// head-on dodge does not apply to magic.
 		heroAttack = (int)( (float)heroAttack * 2.0f );
 		int score = heroAttack - status.GetBaseDefense();
-		if (score <= 0 &&  Random.Range (0, score) > score / 10) {
+		if (score <= 0) {
 			score = 1;
 		}
 		

@@ -97,8 +97,7 @@ public class MicroMummy : Monster {
 		}
 		
 		// isPaniかつが勇者に隣接している時
-		if ( status.isPanic && gameManager.HaveMonster (path [0].X, path [0].Y) ) {
-			// While panicking, path[0] is read unchecked, so path must not be empty here.
+		if ( status.isPanic && path.Count > 0 && gameManager.HaveMonster (path [0].X, path [0].Y) ) {
 			var monster = gameManager.GetMonster (path [0].X, path [0].Y);
 			AttackTo (path [0], monster);
 			return 3.0f;
@@ -169,7 +168,7 @@ public class MicroMummy : Monster {
 		// against defense 4.
 		heroAttack = (int)( (float)heroAttack * 2.0f );
 		int score = heroAttack - status.GetBaseDefense();
-		if (score <= 0 &&  Random.Range (0, score) > score / 10) {
+		if (score <= 0) {
 			score = 1;
 		}
 		

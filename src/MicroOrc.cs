@@ -126,7 +126,7 @@ public class MicroOrc : Monster
 		}
 
 		// パニック状態なら
-		if (status.isPanic && gameManager.HaveMonster (path [0].X, path [0].Y)) {
+		if (status.isPanic && path.Count > 0 && gameManager.HaveMonster (path [0].X, path [0].Y)) {
 			Monster monster = gameManager.GetMonster (path [0].X, path [0].Y);
 			AttackTo (path [0], monster);
 
@@ -231,7 +231,7 @@ public class MicroOrc : Monster
 		heroAttack = (int)(heroAttack * 2f);
 		int damage = heroAttack - status.GetBaseDefense ();
 
-		if (damage <= 0 && Random.Range (0, damage) > damage / 10) {
+		if (damage <= 0) {
 			damage = 1;
 		}
 

@@ -144,7 +144,7 @@ public class Murderer : Monster
 		}
 
 		// 暴走している場合は仲間位置の敵がいるかフィールド上を確認し攻撃する.
-		if ((status.isPanic == true) && (gameManager.HaveMonster(path[0].X, path[0].Y) == true))
+		if ((status.isPanic == true) && (path.Count > 0) && (gameManager.HaveMonster(path[0].X, path[0].Y) == true))
 		{
 			Monster monster = gameManager.GetMonster(path[0].X, path[0].Y);
 			AttackTo(path[0], monster);
@@ -277,10 +277,7 @@ public class Murderer : Monster
 		int damage = heroAttack - status.GetBaseDefense();
 		if (damage <= 0)
 		{
-			if (Random.Range(0, damage) > damage / 10)
-			{
-				damage = 1;
-			}
+			damage = 1;
 		}
 		StartCoroutine(ShowDamageBar(interval, damage));
 

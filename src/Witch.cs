@@ -129,7 +129,7 @@ public class Witch : Monster
         if (status.isSleeping) return 0;
 
         //興奮状態かつモンスターが攻撃範囲内にいるなら攻撃
-        if (status.isPanic && gameManager.HaveMonster(path[0].X, path[0].Y))
+        if (status.isPanic && path.Count > 0 && gameManager.HaveMonster(path[0].X, path[0].Y))
         {
             // Only the first path cell is checked, so a panicked monster strikes only a monster
             // standing on its next step.
@@ -233,7 +233,7 @@ public class Witch : Monster
         heroAttack = (int)(heroAttack * 2f);
 
         int damage = heroAttack - status.GetBaseDefense();
-        if (damage <= 0 && Random.Range(0, damage) > damage / 10) { damage = 1; }
+        if (damage <= 0) { damage = 1; }
 
         StartCoroutine(ShowDamageBar(interval, damage));
 
@@ -338,7 +338,7 @@ public class Witch : Monster
         //主人公にダメージ
         gameManager.hero.MagicDamage(1.6f, status.GetBaseAttack(), status.GetBaseSpeed(), (int)transform.eulerAngles.y, GetName());
 
-        StartCoroutine(Magic());
+        StartCoroutine(Magic(gameManager.hero.transform));
     }
 
     public override void Attack(Monster attackTarget)
@@ -347,12 +347,12 @@ public class Witch : Monster
         PlayAnimationAfterIdle(walkSpeed, Anim_Attack_Repeatedly);
 
         //対象にダメージ
-        attackTarget.MagicDamage(1.6f, (int)transform.eulerAngles.y, status.GetBaseAttack());
+        attackTarget.MagicDamage(1.6f, status.GetBaseAttack(), (int)transform.eulerAngles.y);
 
-        StartCoroutine(Magic());
+        StartCoroutine(Magic(attackTarget.transform));
     }
 
-    IEnumerator Magic()
+    IEnumerator Magic(Transform target)
     {
         // The wait matches the effect to the spell clip, and it stays shorter than the 1.6 s
         // damage delay.
@@ -378,8 +378,8 @@ public class Witch : Monster
             SoundManager.PlaySE(SoundManager.SE.EARTH_1);
         }
 
-        // The effect is placed at the hero's position by both Attack overloads.
-        p.transform.position = gameManager.hero.transform.position;
+        // The effect is placed on the one the spell hits.
+        p.transform.position = target.position;
     }
 
     //============================================================

@@ -120,7 +120,7 @@ public class Zombie : Monster
         if (status.isSleeping) return 0;
 
         //興奮状態かつモンスターが攻撃範囲内にいるなら攻撃
-        if (status.isPanic && gameManager.HaveMonster(path[0].X, path[0].Y))
+        if (status.isPanic && path.Count > 0 && gameManager.HaveMonster(path[0].X, path[0].Y))
         {
             // Only the first path cell is checked, so a panicked monster strikes only a monster
             // standing on its next step.
@@ -224,7 +224,7 @@ public class Zombie : Monster
         heroAttack = type == 0 ? (int)(heroAttack * 1.5f) : (int)(heroAttack * 1.0f);
 
         int damage = heroAttack - status.GetBaseDefense();
-        if (damage <= 0 && Random.Range(0, damage) > damage / 10) { damage = 1; }
+        if (damage <= 0) { damage = 1; }
 
         StartCoroutine(ShowDamageBar(interval, damage));
 

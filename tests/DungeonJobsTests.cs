@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -50,6 +52,24 @@ public class DungeonJobsTests : JobTest
         return new Vector3(x, 0, z);
     }
 
+    /// <summary>
+    /// One monster of each kind that DungeonObjectBuilder places (each of its monster prefabs), made
+    /// on the cell (x, z) for the given floor, awake.
+    /// </summary>
+    List<Monster> EveryKind(int floor, int x, int z)
+    {
+        DungeonObjectBuilder builder = session.Find<DungeonObjectBuilder>();
+        List<Monster> kinds = new List<Monster>();
+        foreach (FieldInfo prefab in typeof(DungeonObjectBuilder).GetFields().Where(f => f.FieldType == typeof(Monster)))
+        {
+            Monster m = UnityEngine.Object.Instantiate((Monster)prefab.GetValue(builder), Cell(x, z), Quaternion.Euler(0, 0, 0));
+            m.InitMonster(floor, null, 0, 0);
+            m.status.isSleeping = false;
+            kinds.Add(m);
+        }
+        return kinds;
+    }
+
     [Fact]
     public void Job11_NewFloorIsLaidOutWithStairsHeroMonstersChestsAndItems_AndAboveFloor10MayBeDark()
     {
@@ -96,6 +116,46 @@ public class DungeonJobsTests : JobTest
         UnityEngine.Random.InitState(seed);
         Play("swipe up");
         Assert.Equal(Cell(3, 8), hero.moveTarget);
+    }
+
+    [Fact]
+    public void Job12_APanickedMonsterOfAnyKindWithNoPathToItsRandomCellLosesItsTurn()
+    {
+        StartOnFloor(1);
+        // Three steps right of the hero: the hidden demon comes up there, the others step in.
+        List<Monster> kinds = EveryKind(1, 4, 9);
+        foreach (Monster m in kinds) m.Turn();
+        // A seed whose random cell is the monsters' own (4,9), and whose panic stays.
+        int seed = 0;
+        Point end;
+        do
+        {
+            UnityEngine.Random.InitState(++seed);
+            end = gm.GetRandomPoint();
+        } while (end.X != 4 || end.Y != 9 || UnityEngine.Random.Range(0, 10) == 0);
+
+        foreach (Monster m in kinds)
+        {
+            m.status.isPanic = true;
+            UnityEngine.Random.InitState(seed);
+            Assert.Equal(0f, m.Turn());
+            Assert.Empty(m.path);
+        }
+    }
+
+    [Fact]
+    public void Job12_APanickedWitchHitsTheMonsterInItsWayWithItsOwnAttack()
+    {
+        StartOnFloor(1);
+        List<Monster> kinds = EveryKind(1, 4, 9);
+        Monster witch = kinds.OfType<Witch>().Single();
+        Monster demon = kinds.OfType<Demon>().Single();
+        int hp = demon.GetHp();
+
+        // Facing right, the way AttackTo turns it toward a monster on its right.
+        witch.transform.rotation = Quaternion.Euler(0, 90, 0);
+        witch.Attack(demon);
+        Assert.Equal(hp - (witch.GetAttack() - demon.status.GetBaseDefense()), demon.GetHp());
     }
 
     [Fact]
@@ -203,6 +263,20 @@ public class DungeonJobsTests : JobTest
             Assert.True(m.IsDie() || m.GetHp() < hp, spell);
         }
         Assert.Equal(0, hero.GetMp());
+    }
+
+    [Fact]
+    public void Job17_ASpellWeakerThanAMonstersDefenseStillTakesOneHp_OnEveryKind()
+    {
+        StartOnFloor(1);
+        // Floor-100 monsters, hurt, against the first floor's hero's fire.
+        foreach (Monster m in EveryKind(100, 5, 9))
+        {
+            m.AddHp(-1);
+            int hp = m.GetHp();
+            m.MagicDamage(0, hero.GetHeroAttack() + hero.GetHeroMagicAttack(), 0);
+            Assert.True(hp - 1 == m.GetHp(), m.GetType().Name);
+        }
     }
 
     [Fact]
