@@ -193,7 +193,7 @@ public class Session
     /// <summary>
     /// A finger goes down mid-screen, moves by delta and comes up the next frame.
     /// </summary>
-    string Swipe(Vector3 delta)
+    public string Swipe(Vector3 delta)
     {
         Vector3 start = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
         Input.touchCount = 1;

@@ -85,10 +85,9 @@ public class Dialog : MonoBehaviour {
 	}
 
 	public void OnClickClose(){
-		// Close runs the callback first, so a dialog reopened there is hidden again.
+		gameObject.SetActive (false);
 		if (callback!=null) {
 			callback (ClickResult.CloseClicked);
 		}
-		gameObject.SetActive (false);
 	}
 }

@@ -537,7 +537,6 @@ public class DungeonObjectBuilder : MonoBehaviour {
 									continue;
 								}
 								objects[x,y] = DungeonObjectBuilder.MicroDragon;
-								monster_sum++;
 							} else if(floor <= 6) {
 								if (floor == 4 && monster_sum > monster_num -6) {
 									continue;

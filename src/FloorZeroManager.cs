@@ -294,7 +294,7 @@ public class FloorZeroManager : MonoBehaviour
             flickType = FlickType.Rignt;
         }
         //左右方向
-        else if (Mathf.Abs(directionY) < Mathf.Abs(directionX))
+        else if (Mathf.Abs(directionY) < Mathf.Abs(directionX) && Screen.width / 20 < Mathf.Abs(directionX))
         {
             if (Screen.width / 20 < directionX)//右方向
             {
@@ -306,7 +306,7 @@ public class FloorZeroManager : MonoBehaviour
             }
         }
         //上下方向
-        else if (Mathf.Abs(directionX) < Mathf.Abs(directionY))
+        else if (Mathf.Abs(directionX) < Mathf.Abs(directionY) && Screen.width / 20 < Mathf.Abs(directionY))
         {
             if (Screen.width / 20 < directionY)//上方向
             {
@@ -446,7 +446,7 @@ public class FloorZeroManager : MonoBehaviour
             wizard.Talk(hero.transform);
             isTalking = true;
         }
-        else if (field[x, y] == 3)
+        else if (field[x, y] == 3 && !toDungeon)
         {
             //ゲーム部分へ
             if (addX == 0)

@@ -490,7 +490,7 @@ public class GameManager : MonoBehaviour
         {
             flickType = FlickType.Rignt;
         }
-        else if (Mathf.Abs(y) < Mathf.Abs(x))
+        else if (Mathf.Abs(y) < Mathf.Abs(x) && judgeScale < Mathf.Abs(x))
         {
             if (judgeScale < x)
             {
@@ -501,7 +501,7 @@ public class GameManager : MonoBehaviour
                 flickType = FlickType.Left;
             }
         }
-        else if (Mathf.Abs(x) < Mathf.Abs(y))
+        else if (Mathf.Abs(x) < Mathf.Abs(y) && judgeScale < Mathf.Abs(y))
         {
             if (judgeScale < y)
             {
@@ -598,7 +598,7 @@ public class GameManager : MonoBehaviour
                 UTNotifications.Manager.Instance.ScheduleNotification(intervalSeconds[i],
                                                                       TextManager.GetMessageTitle(TextManager.Message.Push),
                                                                       TextManager.GetMessageDescription(TextManager.Message.Push),
-                                                                      1,
+                                                                      i + 1,
                                                                       dic);
             }
         }
@@ -925,7 +925,7 @@ public class GameManager : MonoBehaviour
                 int tx = (int)Mathf.Round(heroPos.x) + Random.Range(-searchScaleX, searchScaleX);
                 int ty = (int)Mathf.Round(heroPos.z) + Random.Range(-searchScaleY, searchScaleY);
 
-                if (tx == 0 && ty == 0)
+                if (tx == (int)Mathf.Round(heroPos.x) && ty == (int)Mathf.Round(heroPos.z))
                 {
                     continue;
                 }
@@ -979,7 +979,7 @@ public class GameManager : MonoBehaviour
                 int tx = (int)Mathf.Round(heroPos.x) + Random.Range(-searchScaleX, searchScaleX);
                 int ty = (int)Mathf.Round(heroPos.z) + Random.Range(-searchScaleY, searchScaleY);
 
-                if (tx == 0 && ty == 0)
+                if (tx == (int)Mathf.Round(heroPos.x) && ty == (int)Mathf.Round(heroPos.z))
                 {
                     continue;
                 }

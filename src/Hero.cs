@@ -179,7 +179,8 @@ public class Hero : HeroBase
         else if (i.item_id == 56)
         {
             AddCrystal(1);
-            gameManager.gameUI.CheckCrystalButton(GetCrystal());
+            if (gameManager != null)
+                gameManager.gameUI.CheckCrystalButton(GetCrystal());
             SoundManager.PlaySE(SoundManager.SE.GET_GEM);
             if (gameManager != null)
                 gameManager.gameUI.toast.ShowText(TextManager.GetCrystalMessage());

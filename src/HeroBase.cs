@@ -311,8 +311,6 @@ public class HeroBase : MonoBehaviour {
             }
         }
 
-        SoundManager.PlaySE(SoundManager.SE.BUTTON_TAB);
-
         return r;
     }
 

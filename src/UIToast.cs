@@ -78,7 +78,7 @@ public class UIToast : MonoBehaviour {
 
         while (meColor.a > 0.5f)
         {
-            meColor.a -= Time.deltaTime * 3.0f;
+            meColor.a -= Time.deltaTime * three;
             message.color = meColor;
             yield return null;
         }

@@ -95,6 +95,19 @@ public class DungeonJobsTests : JobTest
     }
 
     [Fact]
+    public void Job11_ALargeFatalPotionIsLaidOutAsOne_AndComesBackAsOneFromTheSave()
+    {
+        // Floor 1 built anew (the reset scroll's way) from map seed 3, which lays out a large one.
+        StartOnFloor(1, s => { s.DeleteNextFloor(); s.SaveFloor(1); s.SaveMapSeed(3); s.Reset(); });
+        Assert.Single(gm.items, i => i.itemType == DungeonObjectBuilder.Fg_Potion_L);
+
+        Play("pause");
+        Start();
+        Play("show");
+        Assert.Single(session.Find<GameManager>().items, i => i.itemType == DungeonObjectBuilder.Fg_Potion_L);
+    }
+
+    [Fact]
     public void Job12_SwipeAndTouchStepTheHero_AMonsterChasesAndHits_PanicScramblesTheDirection()
     {
         StartOnFloor(1, s => s.SetUseArrow(false));
@@ -116,6 +129,12 @@ public class DungeonJobsTests : JobTest
         UnityEngine.Random.InitState(seed);
         Play("swipe up");
         Assert.Equal(Cell(3, 8), hero.moveTarget);
+
+        // Out of the panic, a tap that comes up a few pixels off steps forward (down), not the way
+        // the last swipe went.
+        hero.CurePanic();
+        session.Swipe(new Vector3(5, 2, 0));
+        Assert.Equal(Cell(3, 7), hero.moveTarget);
     }
 
     [Fact]

@@ -59,6 +59,13 @@ public class TownJobsTests : JobTest
         // (6,1) is blocked.
         Play("touch");
         Assert.Equal(new Vector3(5, 0, 1), Hero.GetMoveTarget());
+
+        // To (2,0) facing left; a swipe down off the town turns nothing. A tap that comes up a
+        // few pixels off then steps forward, not down.
+        Play("swipe left", "swipe left", "swipe down", "swipe left", "swipe down");
+        Assert.Equal(new Vector3(2, 0, 0), Hero.GetMoveTarget());
+        session.Swipe(new Vector3(5, 2, 0));
+        Assert.Equal(new Vector3(1, 0, 0), Hero.GetMoveTarget());
     }
 
     [Fact]
