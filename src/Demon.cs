@@ -32,7 +32,7 @@ public class Demon : Monster
 	{
 		if (isMove) {
 			var before = transform.position;
-			transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref zero, walkSpeed);
+			transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref velocity, walkSpeed);
 			// SmoothDamp eventually stops moving at float precision. Snap to the exact target
 			// then.
 			if (before == transform.position) {
@@ -47,7 +47,7 @@ public class Demon : Monster
 		PlayAnimation(Anim_Idle);
 		// Facing is always a multiple of 90 degrees, so Damage compares angles in 90-degree steps.
 		transform.rotation = Quaternion.Euler(0, 90 * Random.Range(0, 4), 0);
-		__field = field;
+		this.field = field;
 		status.AddBaseAttack( LevelManager.MonsterDefenseCriterion(floor, gameManager.saveData.GetDifficulty() ) + 50 );
 		status.AddBaseDefense( LevelManager.MonsterAttackCriterion(floor, gameManager.saveData.GetDifficulty() ) - 60 );
 		status.AddBaseSpeed( (int)( LevelManager.MonsterSpeedCriterion(floor, gameManager.saveData.GetDifficulty() ) * 2.0f ) );

@@ -37,7 +37,7 @@ public class Fatty : Monster {
 	        Vector3 tmpPosition = this.transform.position;
 	        // SmoothDamp uses walkSpeed as smoothing time. The move ends on the first frame that
 	        // moves nothing, then snaps exactly onto moveTarget.
-	        this.transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref zero, walkSpeed);
+	        this.transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref velocity, walkSpeed);
 	        if(tmpPosition == this.transform.position){
 	            PlayAnimation(Anim_Idle);
 	            isMove = false;
@@ -51,7 +51,7 @@ public class Fatty : Monster {
 		// Faces one of 0, 90, 180 or 270 degrees, since the int Random.Range excludes its upper
 		// bound.
 		this.transform.rotation = Quaternion.Euler(0,90 * Random.Range(0,4),0);
-		this.__field = field;
+		this.field = field;
 		status.AddBaseAttack(LevelManager.MonsterDefenseCriterion(floor, gameManager.saveData.GetDifficulty()) + 90);
 		status.AddBaseDefense(LevelManager.MonsterAttackCriterion(floor, gameManager.saveData.GetDifficulty()) - 200);
 		// Half the floor's speed criterion, cast down; for example 7 becomes 3.

@@ -35,7 +35,7 @@ public class King : Monster {
 	        Vector3 tmpPosition = this.transform.position;
 	        // Smoothing time is walkSpeed; the move ends when a frame no longer changes position,
 	        // then snaps onto moveTarget.
-	        this.transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref zero, walkSpeed);
+	        this.transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref velocity, walkSpeed);
 	        if(tmpPosition == this.transform.position){
 	            PlayAnimation(Anim_Idle);
 	            isMove = false;
@@ -48,7 +48,7 @@ public class King : Monster {
 		PlayAnimation(Anim_Idle);
 		// Random facing in 90-degree steps, from 0 to 270.
 		this.transform.rotation = Quaternion.Euler(0,90 * Random.Range(0,4),0);
-		this.__field = field;
+		this.field = field;
 		status.AddBaseAttack(LevelManager.MonsterDefenseCriterion(floor, gameManager.saveData.GetDifficulty()) + 85);
 		status.AddBaseDefense(LevelManager.MonsterAttackCriterion(floor, gameManager.saveData.GetDifficulty()) - 150);
 		// Triple the speed criterion, truncated; for example 7 becomes 21.

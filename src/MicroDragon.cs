@@ -38,7 +38,7 @@ public class MicroDragon : Monster {
 			Vector3 prev = transform.position;
 			// walkSpeed is SmoothDamp's smoothing time, not a speed. A longer smoothing time means
 			// a slower approach to moveTarget.
-			transform.position = Vector3.SmoothDamp (transform.position, moveTarget, ref zero, walkSpeed);
+			transform.position = Vector3.SmoothDamp (transform.position, moveTarget, ref velocity, walkSpeed);
 
 			// The move ends once a frame leaves the position unchanged. The position then snaps
 			// exactly onto moveTarget, so no leftover offset remains.
@@ -54,7 +54,7 @@ public class MicroDragon : Monster {
 		// Facing is always 0, 90, 180 or 270 degrees. Damage picks a hit animation only when the
 		// angle difference is an exact multiple of 90.
 		transform.rotation = Quaternion.Euler(0f, 90f * Random.Range(0, 4), 0f);
-		__field = field;
+		this.field = field;
 		status.AddBaseAttack (LevelManager.MonsterDefenseCriterion(floor, gameManager.saveData.GetDifficulty()) + 2);
 		status.AddBaseDefense (LevelManager.MonsterAttackCriterion(floor, gameManager.saveData.GetDifficulty()) - 5);
 		status.AddBaseSpeed ((int)(LevelManager.MonsterSpeedCriterion(floor, gameManager.saveData.GetDifficulty()) * 2));

@@ -39,7 +39,7 @@ public class MicroGhost : Monster {
 			Vector3 prev = transform.position;
 			// SmoothDamp eases toward moveTarget, with walkSpeed as the smoothing time. Once a
 			// frame leaves the position unchanged, the position snaps onto the target.
-			transform.position = Vector3.SmoothDamp (transform.position, moveTarget, ref zero, walkSpeed);
+			transform.position = Vector3.SmoothDamp (transform.position, moveTarget, ref velocity, walkSpeed);
 			
 			if (prev == transform.position) {
 				isMove = false;
@@ -52,7 +52,7 @@ public class MicroGhost : Monster {
 		PlayAnimation (Anim_Idle);
 		// Facing is always a multiple of 90, which the exact angle checks in Damage rely on.
 		transform.rotation = Quaternion.Euler(0f, 90f * Random.Range(0, 4), 0f);
-		__field = field;
+		this.field = field;
 		status.AddBaseAttack (LevelManager.MonsterDefenseCriterion(floor, gameManager.saveData.GetDifficulty()) + 8);
 		status.AddBaseDefense (LevelManager.MonsterAttackCriterion (floor, gameManager.saveData.GetDifficulty()) - 18);
 		status.AddBaseSpeed ((int)(LevelManager.MonsterSpeedCriterion(floor, gameManager.saveData.GetDifficulty()) * 3));

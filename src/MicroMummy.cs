@@ -36,7 +36,7 @@ public class MicroMummy : Monster {
 	void Update(){
 		if (isMove) {
 			Vector3 prev = transform.position;
-			transform.position = Vector3.SmoothDamp (transform.position, moveTarget, ref zero, walkSpeed);
+			transform.position = Vector3.SmoothDamp (transform.position, moveTarget, ref velocity, walkSpeed);
 			
 			// When movement settles, the position snaps onto the target and idle replaces the walk
 			// animation started in Walk.
@@ -52,7 +52,7 @@ public class MicroMummy : Monster {
 		PlayAnimation (Anim_Idle);
 		// Facing is always a multiple of 90, matching the exact angle checks in Damage.
 		transform.rotation = Quaternion.Euler(0f, 90f * Random.Range(0, 4), 0f);
-		__field = field;
+		this.field = field;
 		status.AddBaseAttack (LevelManager.MonsterDefenseCriterion(floor, gameManager.saveData.GetDifficulty()) + 10);
 		status.AddBaseDefense (LevelManager.MonsterAttackCriterion (floor, gameManager.saveData.GetDifficulty()) - 40);
 		status.AddBaseSpeed ((int)(LevelManager.MonsterSpeedCriterion(floor, gameManager.saveData.GetDifficulty()) * 3));

@@ -44,9 +44,8 @@ public class MicroOrc : Monster
 	{
 		if (isMove) {
 			Vector3 old = transform.position;
-			// Glides toward moveTarget with walkSpeed as the smoothing time. zero carries the
-			// SmoothDamp velocity from frame to frame.
-			transform.position = Vector3.SmoothDamp (transform.position, moveTarget, ref zero, walkSpeed);
+			// Glides toward moveTarget with walkSpeed as the smoothing time.
+			transform.position = Vector3.SmoothDamp (transform.position, moveTarget, ref velocity, walkSpeed);
 
 
 			// SmoothDamp only approaches the target. Once a frame stops changing the position, the
@@ -67,7 +66,7 @@ public class MicroOrc : Monster
 		// 90, 180 or 270 degrees.
 		transform.rotation = Quaternion.Euler (0f, 90f * Random.Range (0, 4), 0f);
 
-		__field = field;
+		this.field = field;
 		status.AddBaseAttack (LevelManager.MonsterDefenseCriterion (floor, gameManager.saveData.GetDifficulty ()) + 13);
 		status.AddBaseDefense (LevelManager.MonsterAttackCriterion (floor, gameManager.saveData.GetDifficulty ()) - 70);
 		// The scaled value is truncated, e.g. a criterion of 2.6 gives 5.

@@ -56,7 +56,7 @@ public class MicroSkeleton : Monster
 	{
 		if (isMove) {
 			Vector3 old = transform.position;
-			transform.position = Vector3.SmoothDamp (transform.position, moveTarget, ref zero, walkSpeed);
+			transform.position = Vector3.SmoothDamp (transform.position, moveTarget, ref velocity, walkSpeed);
 
 			if (old == transform.position) {
 				isMove = false;
@@ -72,7 +72,7 @@ public class MicroSkeleton : Monster
 		PlayAnimation (Anim_Idle);
 		transform.rotation = Quaternion.Euler (0f, 90f * Random.Range (0, 4), 0f);
 
-		__field = field;
+		this.field = field;
 		status.AddBaseAttack (LevelManager.MonsterDefenseCriterion (floor, gameManager.saveData.GetDifficulty ()) + 6);
 		status.AddBaseDefense (LevelManager.MonsterAttackCriterion (floor, gameManager.saveData.GetDifficulty ()) - 15);
 		// The scaled value is truncated, e.g. a criterion of 3 gives (int)4.5 = 4.

@@ -43,7 +43,7 @@ public class MicroWerewolf : Monster
 	{
 		if (isMove) {
 			Vector3 old = transform.position;
-			transform.position = Vector3.SmoothDamp (transform.position, moveTarget, ref zero, walkSpeed);
+			transform.position = Vector3.SmoothDamp (transform.position, moveTarget, ref velocity, walkSpeed);
 			
 			if (old == transform.position) {
 				isMove = false;
@@ -60,7 +60,7 @@ public class MicroWerewolf : Monster
 		// The spawn faces one of four right angles, because the int Random.Range excludes 4.
 		transform.rotation = Quaternion.Euler (0f, 90f * Random.Range (0, 4), 0f);
 		
-		__field = field;
+		this.field = field;
 		status.AddBaseAttack (LevelManager.MonsterDefenseCriterion (floor, gameManager.saveData.GetDifficulty ()) + 2);
 		status.AddBaseDefense (LevelManager.MonsterAttackCriterion (floor, gameManager.saveData.GetDifficulty ()) - 15);
 		// Speed is four times the criterion, truncated, e.g. 1.3 gives 5.

@@ -46,7 +46,7 @@ public class MicroZombie : Monster
 		{
 			Vector3 beforePosition = transform.position;
 
-			transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref zero, walkSpeed);
+			transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref velocity, walkSpeed);
 
 			// The move ends on the first frame that produces no change. Snapping to moveTarget
 			// then puts it exactly on the tile, because SmoothDamp alone stops a fraction short.
@@ -72,7 +72,7 @@ public class MicroZombie : Monster
 		// 4方向の内のどこかを向くようにしておく
 		transform.rotation = Quaternion.Euler(0.0f, 90.0f * Random.Range(0, 4), 0.0f);
 
-		__field = field;
+		this.field = field;
 
 		status.AddBaseAttack(LevelManager.MonsterDefenseCriterion(floor, gameManager.saveData.GetDifficulty()) + 10);
 		status.AddBaseDefense(LevelManager.MonsterAttackCriterion(floor, gameManager.saveData.GetDifficulty()) - 30);

@@ -21,7 +21,7 @@ public abstract class Monster : MonoBehaviour
     [HideInInspector]
     private Animation anim;
     [HideInInspector]
-    public int[,] __field;
+    public int[,] field;
     private int width;
     private int height;
     [HideInInspector]
@@ -37,7 +37,7 @@ public abstract class Monster : MonoBehaviour
     /// </summary>
     private int NotSearchCount = 0;
     [HideInInspector]
-    public Vector3 zero = Vector3.zero;
+    public Vector3 velocity = Vector3.zero;
     /// <summary>
     /// Path length below which the player counts as found. AddFindCount raises it.
     /// </summary>

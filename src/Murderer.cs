@@ -42,7 +42,7 @@ public class Murderer : Monster
 		{
 			Vector3 beforePosition = transform.position;
 
-            transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref zero, walkSpeed * 1.0f);
+            transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref velocity, walkSpeed * 1.0f);
 
             // Once a frame shows no change, the killer is snapped exactly onto the tile, because
             // SmoothDamp alone stops short of it.
@@ -68,7 +68,7 @@ public class Murderer : Monster
 		transform.rotation = Quaternion.Euler(0.0f, 90.0f * Random.Range(0, 4), 0.0f);
 
 
-		__field = field;
+		this.field = field;
 
 		// それぞれ難易度によって係数変動
 		status.AddBaseAttack(LevelManager.MonsterDefenseCriterion(floor, gameManager.saveData.GetDifficulty()) + 30);

@@ -61,7 +61,7 @@ public class Witch : Monster
         // Facing is always 0, 90, 180 or 270 degrees, so the exact-angle checks in Damage can
         // match it.
         transform.rotation = Quaternion.Euler(0, 90 * Random.Range(0, 4), 0);
-        __field = field;
+        this.field = field;
 
         //ステータスを作成
         status.AddBaseAttack(LevelManager.MonsterDefenseCriterion(floor, gameManager.saveData.GetDifficulty()) + 50);
@@ -407,8 +407,7 @@ public class Witch : Monster
         if (isMove)
         {
             Vector3 pos = transform.position;
-            // zero holds SmoothDamp's velocity from one frame to the next.
-            transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref zero, walkSpeed);
+            transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref velocity, walkSpeed);
             // The move ends on the first frame whose step falls within Vector3's == tolerance.
             // Idle is not played here; the walk clip's own fallback returns the monster to idle.
             if (pos == transform.position)

@@ -52,7 +52,7 @@ public class Zombie : Monster
         // Facing is always 0, 90, 180 or 270 degrees, so the exact-angle checks in Damage can
         // match it.
         transform.rotation = Quaternion.Euler(0, 90 * Random.Range(0, 4), 0);
-        __field = field;
+        this.field = field;
 
         //ステータスを作成
         status.AddBaseAttack(LevelManager.MonsterDefenseCriterion(floor, gameManager.saveData.GetDifficulty()) + 25);
@@ -366,8 +366,7 @@ public class Zombie : Monster
         if (isMove)
         {
             Vector3 pos = transform.position;
-            // zero holds SmoothDamp's velocity from one frame to the next.
-            transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref zero, walkSpeed);
+            transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref velocity, walkSpeed);
             // SmoothDamp only approaches the target. The move ends on the first frame whose step
             // falls within Vector3's == tolerance, and then it snaps exactly onto the target.
             if (pos == transform.position)
