@@ -276,7 +276,6 @@ public class Demon : Monster
 
 	public override void Walk(Vector3 target, float rotate)
 	{
-		var before = transform.position;
 		moveTarget = target;
 		transform.rotation = Quaternion.Euler(0, rotate, 0);
 		isMove = true;

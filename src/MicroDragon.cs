@@ -181,7 +181,7 @@ public class MicroDragon : Monster {
 		status.isSleeping = false;
 		// Magic doubles the attack before defense is taken off. For example, 6 becomes 12, which
 		// deals 8 against defense 4.
-		heroAttack = (int)( (float)heroAttack * 2.0f );
+		heroAttack = (int)( heroAttack * 2.0f );
 		int score = heroAttack - status.GetBaseDefense();
 		if (score <= 0) {
 			score = 1;
@@ -278,7 +278,6 @@ public class MicroDragon : Monster {
 	 * target方向に向かい移動する
 	 */
 	public override void Walk(Vector3 target, float rotate) {
-		var prev = transform.position;
 		moveTarget = target;
 	
 		transform.rotation = Quaternion.Euler (0f, rotate, 0f);

@@ -173,7 +173,7 @@ public class MicroGhost : Monster {
 		status.isSleeping = false;
 		// Magic doubles attack before defense: 10 becomes 20, dealing 15 against defense 5. The
 		// head-on dodge does not apply to magic.
-		heroAttack = (int)( (float)heroAttack * 2.0f );
+		heroAttack = (int)( heroAttack * 2.0f );
 		int score = heroAttack - status.GetBaseDefense();
 		if (score <= 0) {
 			score = 1;

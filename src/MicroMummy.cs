@@ -166,7 +166,7 @@ public class MicroMummy : Monster {
 		status.isSleeping = false;
 		// Magic doubles attack before defense is taken off. For example, 6 becomes 12, dealing 8
 		// against defense 4.
-		heroAttack = (int)( (float)heroAttack * 2.0f );
+		heroAttack = (int)( heroAttack * 2.0f );
 		int score = heroAttack - status.GetBaseDefense();
 		if (score <= 0) {
 			score = 1;

@@ -92,7 +92,7 @@ public abstract class Monster : MonoBehaviour
     /// </summary>
     public bool HaveMonster(int x, int y)
     {
-        if (Mathf.Round(this.moveTarget.x) == (float)x && Mathf.Round(this.moveTarget.z) == (float)y)
+        if (Mathf.Round(this.moveTarget.x) == x && Mathf.Round(this.moveTarget.z) == y)
         {
             return true;
         }
@@ -104,25 +104,25 @@ public abstract class Monster : MonoBehaviour
     /// </summary>
     public void AttackTo(Point attackPoint)
     {
-        if (Mathf.Round(this.moveTarget.x) + 1f == (float)attackPoint.X)
+        if (Mathf.Round(this.moveTarget.x) + 1f == attackPoint.X)
         {
             this.AttackRight();
         }
         else
         {
-            if (Mathf.Round(this.moveTarget.x) - 1f == (float)attackPoint.X)
+            if (Mathf.Round(this.moveTarget.x) - 1f == attackPoint.X)
             {
                 this.AttackLeft();
             }
             else
             {
-                if (Mathf.Round(this.moveTarget.z) + 1f == (float)attackPoint.Y)
+                if (Mathf.Round(this.moveTarget.z) + 1f == attackPoint.Y)
                 {
                     this.AttackUp();
                 }
                 else
                 {
-                    if (Mathf.Round(this.moveTarget.z) - 1f == (float)attackPoint.Y)
+                    if (Mathf.Round(this.moveTarget.z) - 1f == attackPoint.Y)
                     {
                         this.AttackDown();
                     }
@@ -135,25 +135,25 @@ public abstract class Monster : MonoBehaviour
     /// </summary>
     public void AttackTo(Point attackPoint, Monster attackTarget)
     {
-        if (Mathf.Round(this.moveTarget.x) + 1f == (float)attackPoint.X)
+        if (Mathf.Round(this.moveTarget.x) + 1f == attackPoint.X)
         {
             base.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
         }
         else
         {
-            if (Mathf.Round(this.moveTarget.x) - 1f == (float)attackPoint.X)
+            if (Mathf.Round(this.moveTarget.x) - 1f == attackPoint.X)
             {
                 base.transform.rotation = Quaternion.Euler(0f, 270f, 0f);
             }
             else
             {
-                if (Mathf.Round(this.moveTarget.z) + 1f == (float)attackPoint.Y)
+                if (Mathf.Round(this.moveTarget.z) + 1f == attackPoint.Y)
                 {
                     base.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
                 }
                 else
                 {
-                    if (Mathf.Round(this.moveTarget.z) - 1f == (float)attackPoint.Y)
+                    if (Mathf.Round(this.moveTarget.z) - 1f == attackPoint.Y)
                     {
                         base.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
                     }
@@ -187,25 +187,25 @@ public abstract class Monster : MonoBehaviour
     /// </summary>
     public void MoveTo(Point movePoint)
     {
-        if (Mathf.Round(this.moveTarget.x) + 1f == (float)movePoint.X)
+        if (Mathf.Round(this.moveTarget.x) + 1f == movePoint.X)
         {
             this.MoveRight();
         }
         else
         {
-            if (Mathf.Round(this.moveTarget.x) - 1f == (float)movePoint.X)
+            if (Mathf.Round(this.moveTarget.x) - 1f == movePoint.X)
             {
                 this.MoveLeft();
             }
             else
             {
-                if (Mathf.Round(this.moveTarget.z) + 1f == (float)movePoint.Y)
+                if (Mathf.Round(this.moveTarget.z) + 1f == movePoint.Y)
                 {
                     this.MoveUp();
                 }
                 else
                 {
-                    if (Mathf.Round(this.moveTarget.z) - 1f == (float)movePoint.Y)
+                    if (Mathf.Round(this.moveTarget.z) - 1f == movePoint.Y)
                     {
                         this.MoveDown();
                     }
@@ -218,23 +218,19 @@ public abstract class Monster : MonoBehaviour
     /// </summary>
     public void MoveRight()
     {
-        Vector3 vector = this.moveTarget;
-        this.Walk(new Vector3(Mathf.Round(vector.x) + 1f, vector.y, Mathf.Round(vector.z)), 90f);
+        this.Walk(new Vector3(Mathf.Round(this.moveTarget.x) + 1f, this.moveTarget.y, Mathf.Round(this.moveTarget.z)), 90f);
     }
     public void MoveLeft()
     {
-        Vector3 vector = this.moveTarget;
-        this.Walk(new Vector3(Mathf.Round(vector.x) - 1f, vector.y, Mathf.Round(vector.z)), 270f);
+        this.Walk(new Vector3(Mathf.Round(this.moveTarget.x) - 1f, this.moveTarget.y, Mathf.Round(this.moveTarget.z)), 270f);
     }
     public void MoveUp()
     {
-        Vector3 vector = this.moveTarget;
-        this.Walk(new Vector3(Mathf.Round(vector.x), vector.y, Mathf.Round(vector.z) + 1f), 0f);
+        this.Walk(new Vector3(Mathf.Round(this.moveTarget.x), this.moveTarget.y, Mathf.Round(this.moveTarget.z) + 1f), 0f);
     }
     public void MoveDown()
     {
-        Vector3 vector = this.moveTarget;
-        this.Walk(new Vector3(Mathf.Round(vector.x), vector.y, Mathf.Round(vector.z) - 1f), 180f);
+        this.Walk(new Vector3(Mathf.Round(this.moveTarget.x), this.moveTarget.y, Mathf.Round(this.moveTarget.z) - 1f), 180f);
     }
     public abstract void Attack();
     public abstract void Attack(Monster attackTarget);
@@ -346,9 +342,9 @@ public abstract class Monster : MonoBehaviour
         if (this.NotSearchCount <= 0)
         {
             Point start = new Point((int)Mathf.Round(base.transform.position.x), (int)Mathf.Round(base.transform.position.z));
-            Vector3 moveTarget = this.gameManager.hero.GetMoveTarget();
+            Vector3 heroTarget = this.gameManager.hero.GetMoveTarget();
             // A panicked monster paths to a random point, not toward the hero's destination tile.
-            Point end = (!this.status.isPanic) ? new Point((int)Mathf.Round(moveTarget.x), (int)Mathf.Round(moveTarget.z)) : this.gameManager.GetRandomPoint();
+            Point end = (!this.status.isPanic) ? new Point((int)Mathf.Round(heroTarget.x), (int)Mathf.Round(heroTarget.z)) : this.gameManager.GetRandomPoint();
             this.path.Clear();
             this.path = this.gameManager.astar.GetPath(start, end);
             if (this.path.Count >= 10)

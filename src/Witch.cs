@@ -199,10 +199,9 @@ public class Witch : Monster
         else
         {
             int directionAngle = (int)transform.eulerAngles.y;
-            int attack_angle = heroRotate;
             // DeltaAngle returns a value from -180 to 180. 0 or 180 plays the front hit, -90 the
             // right hit and 90 the left hit; any other angle plays no hit animation.
-            int damege_angle = (int)Mathf.DeltaAngle(directionAngle, attack_angle);
+            int damege_angle = (int)Mathf.DeltaAngle(directionAngle, heroRotate);
             if (damege_angle == 0)
             {
                 PlayAnimationAfterIdle(interval, Anim_Hit_Front);
