@@ -25,7 +25,7 @@ public class Demon : Monster
 
 	void Start()
 	{
-		status.SetType(10);
+		status.SetType(DungeonObjectBuilder.MicroDemon);
 	}
 
 	void Update()

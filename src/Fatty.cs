@@ -27,7 +27,7 @@ public class Fatty : Monster {
 
     // Use this for initialization
     void Start () {
-        status.SetType(19);
+        status.SetType(DungeonObjectBuilder.Fatty);
         PlayAnimation(Anim_Idle);
     }
     

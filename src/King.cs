@@ -25,7 +25,7 @@ public class King : Monster {
 
     // Use this for initialization
     void Start () {
-        status.SetType(20);
+        status.SetType(DungeonObjectBuilder.King);
         PlayAnimation(Anim_Idle);
     }
     

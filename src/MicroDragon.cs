@@ -29,7 +29,7 @@ public class MicroDragon : Monster {
 	}
 
 	void Start() {
-		status.SetType (11);
+		status.SetType (DungeonObjectBuilder.MicroDragon);
 		PlayAnimation (Anim_Idle);
 	}
 

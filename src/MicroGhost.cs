@@ -30,7 +30,7 @@ public class MicroGhost : Monster {
 	}
 	
 	void Start() {
-		status.SetType (12);
+		status.SetType (DungeonObjectBuilder.MicroGhost);
 		PlayAnimation (Anim_Idle);
 	}
 	

@@ -29,7 +29,7 @@ public class MicroMummy : Monster {
 	}
 	
 	void Start() {
-		status.SetType (13);
+		status.SetType (DungeonObjectBuilder.MicroMummy);
 		PlayAnimation (Anim_Idle);
 	}
 	

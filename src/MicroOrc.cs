@@ -35,7 +35,7 @@ public class MicroOrc : Monster
 	// Use this for initialization
 	void Start ()
 	{
-		status.SetType (14);
+		status.SetType (DungeonObjectBuilder.MicroOrc);
 		PlayAnimation (Anim_Idle);
 	}
 	

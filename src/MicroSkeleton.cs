@@ -47,7 +47,7 @@ public class MicroSkeleton : Monster
 	// Use this for initialization
 	void Start ()
 	{
-		status.SetType (15);
+		status.SetType (DungeonObjectBuilder.MicroSkeleton);
 		PlayAnimation (Anim_Idle);
 	}
 	

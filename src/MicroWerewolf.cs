@@ -34,7 +34,7 @@ public class MicroWerewolf : Monster
 	// Use this for initialization
 	void Start ()
 	{
-		status.SetType (16);
+		status.SetType (DungeonObjectBuilder.MicroWerewolf);
 		PlayAnimation (Anim_Idle);
 	}
 	

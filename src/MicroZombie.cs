@@ -35,7 +35,7 @@ public class MicroZombie : Monster
 
 	private void Start()
 	{
-		status.SetType(17);
+		status.SetType(DungeonObjectBuilder.MicroZombie);
 		PlayAnimation(Anim_Idle);
 	}
 

@@ -31,7 +31,7 @@ public class Murderer : Monster
 
 	private void Start()
 	{
-		status.SetType(21);
+		status.SetType(DungeonObjectBuilder.Murderer);
 		PlayAnimation(Anim_Idle);
 	}
 
