@@ -146,12 +146,12 @@ public class MicroDragon : Monster {
 	/// </summary>
 	public override void Damage(float interval, int heroRotate, int heroAttack) {
 		status.isSleeping = false;
-		int score = heroAttack - status.GetBaseDefense();
-		if (score <= 0) {
-			score = 1;
+		int damage = heroAttack - status.GetBaseDefense();
+		if (damage <= 0) {
+			damage = 1;
 		}
-		StartCoroutine (ShowDamageBar(interval, score));
-		status.AddHp (-score);
+		StartCoroutine (ShowDamageBar(interval, damage));
+		status.AddHp (-damage);
 		
 		if (status.GetHp () <= 0) {
 			isDie = true;
@@ -159,18 +159,18 @@ public class MicroDragon : Monster {
 		} else {
 			var monsterRotate = (int)this.transform.eulerAngles.y;
 			// a:manzana b:mikan の角度差をで求める
-			int answer = (int)Mathf.DeltaAngle(monsterRotate, heroRotate);
+			int angle = (int)Mathf.DeltaAngle(monsterRotate, heroRotate);
 			
 			// もんすたーが、勇者の後方を向いている時
-			if (answer == 0) {
+			if (angle == 0) {
 				PlayAnimationAfterIdle (interval, Anim_Hit_Front);
 				// もんすたーが、勇者の前方を向いている時
-			} else if (answer == 180) {
+			} else if (angle == 180) {
 				PlayAnimationAfterIdle (interval, Anim_Hit_Front);
-			} else if (answer == 270 || answer == -90) {
+			} else if (angle == 270 || angle == -90) {
 				// もんすたーが、勇者の左を向いている時
 				PlayAnimationAfterIdle (interval, Anim_Hit_Right);
-			} else if (answer == 90) {
+			} else if (angle == 90) {
 				// もんすたーが、勇者の右を向いている時
 				PlayAnimationAfterIdle (interval, Anim_Hit_Left);
 			}
@@ -182,13 +182,13 @@ public class MicroDragon : Monster {
 		// Magic doubles the attack before defense is taken off. For example, 6 becomes 12, which
 		// deals 8 against defense 4.
 		heroAttack = (int)( heroAttack * 2.0f );
-		int score = heroAttack - status.GetBaseDefense();
-		if (score <= 0) {
-			score = 1;
+		int damage = heroAttack - status.GetBaseDefense();
+		if (damage <= 0) {
+			damage = 1;
 		}
 		
-		StartCoroutine (ShowDamageBar(interval, score));
-		status.AddHp (-score);
+		StartCoroutine (ShowDamageBar(interval, damage));
+		status.AddHp (-damage);
 		if (status.GetHp () <= 0) {
 			isDie = true;
 			StartCoroutine (Die (interval));

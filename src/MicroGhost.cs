@@ -134,19 +134,19 @@ public class MicroGhost : Monster {
 		status.isSleeping = false;
 		var monsterRotate = (int)this.transform.eulerAngles.y;
 		// a:manzana b:mikan の角度差をで求める
-		int answer = (int)Mathf.DeltaAngle(monsterRotate, heroRotate);
+		int angle = (int)Mathf.DeltaAngle(monsterRotate, heroRotate);
 		
 		// もんすたーが、勇者の後方を向いている時
-		if (answer != 180) {
+		if (angle != 180) {
 			// Facings 180 degrees apart skip this block entirely: no HP loss and no damage bar.
 			// Otherwise damage is attack minus defense, at least 1.
-			int score = heroAttack - status.GetBaseDefense();
-			if (score <= 0) {
-				score = 1;
+			int damage = heroAttack - status.GetBaseDefense();
+			if (damage <= 0) {
+				damage = 1;
 			}
 			
-			StartCoroutine (ShowDamageBar(interval, score));
-			status.AddHp (-score);
+			StartCoroutine (ShowDamageBar(interval, damage));
+			status.AddHp (-damage);
 		}
 		
 		// This still runs after an undamaged hit, where HP is unchanged, so it only picks the
@@ -154,16 +154,16 @@ public class MicroGhost : Monster {
 		if (status.GetHp () <= 0) {
 			isDie = true;
 			StartCoroutine (Die (interval));
-		} else if (answer == 0) {
+		} else if (angle == 0) {
 			PlayAnimationAfterIdle (interval, Anim_Hit_Front);
 			// もんすたーが、勇者の前方を向いている時
-		} else if (answer == 180) {
+		} else if (angle == 180) {
 			// A head-on hit plays the loop-da-loop instead of a hit animation.
 			PlayAnimationAfterIdle (interval, Anim_Loop_Da_Loop);
-		} else if (answer == 270 || answer == -90) {
+		} else if (angle == 270 || angle == -90) {
 			// もんすたーが、勇者の左を向いている時
 			PlayAnimationAfterIdle (interval, Anim_Hit_Right);
-		} else if (answer == 90) {
+		} else if (angle == 90) {
 			// もんすたーが、勇者の右を向いている時
 			PlayAnimationAfterIdle (interval, Anim_Hit_Left);
 		}
@@ -174,13 +174,13 @@ public class MicroGhost : Monster {
 		// Magic doubles attack before defense: 10 becomes 20, dealing 15 against defense 5. The
 		// head-on dodge does not apply to magic.
 		heroAttack = (int)( heroAttack * 2.0f );
-		int score = heroAttack - status.GetBaseDefense();
-		if (score <= 0) {
-			score = 1;
+		int damage = heroAttack - status.GetBaseDefense();
+		if (damage <= 0) {
+			damage = 1;
 		}
 		
-		StartCoroutine (ShowDamageBar(interval, score));
-		status.AddHp (-score);
+		StartCoroutine (ShowDamageBar(interval, damage));
+		status.AddHp (-damage);
 		if (status.GetHp () <= 0) {
 			isDie = true;
 			StartCoroutine (Die (interval));

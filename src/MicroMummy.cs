@@ -131,12 +131,12 @@ public class MicroMummy : Monster {
 	public override void Damage(float interval, int heroRotate, int heroAttack) {
 		status.isSleeping = false;
 		// Damage is attack minus defense, never below 1. Attack 5 against defense 7 deals 1.
-		int score = heroAttack - status.GetBaseDefense();
-		if (score <= 0) {
-			score = 1;
+		int damage = heroAttack - status.GetBaseDefense();
+		if (damage <= 0) {
+			damage = 1;
 		}
-		StartCoroutine (ShowDamageBar(interval, score));
-		status.AddHp (-score);
+		StartCoroutine (ShowDamageBar(interval, damage));
+		status.AddHp (-damage);
 		
 		if (status.GetHp () <= 0) {
 			isDie = true;
@@ -144,18 +144,18 @@ public class MicroMummy : Monster {
 		} else {
 			var monsterRotate = (int)this.transform.eulerAngles.y;
 			// a:manzana b:mikan の角度差をで求める
-			int answer = (int)Mathf.DeltaAngle(monsterRotate, heroRotate);
+			int angle = (int)Mathf.DeltaAngle(monsterRotate, heroRotate);
 			
 			// もんすたーが、勇者の後方を向いている時
-			if (answer == 0) {
+			if (angle == 0) {
 				PlayAnimationAfterIdle (interval, Anim_Hit_Front);
 				// もんすたーが、勇者の前方を向いている時
-			} else if (answer == 180) {
+			} else if (angle == 180) {
 				PlayAnimationAfterIdle (interval, Anim_Hit_Front);
-			} else if (answer == 270 || answer == -90) {
+			} else if (angle == 270 || angle == -90) {
 				// もんすたーが、勇者の左を向いている時
 				PlayAnimationAfterIdle (interval, Anim_Hit_Right);
-			} else if (answer == 90) {
+			} else if (angle == 90) {
 				// もんすたーが、勇者の右を向いている時
 				PlayAnimationAfterIdle (interval, Anim_Hit_Left);
 			}
@@ -167,13 +167,13 @@ public class MicroMummy : Monster {
 		// Magic doubles attack before defense is taken off. For example, 6 becomes 12, dealing 8
 		// against defense 4.
 		heroAttack = (int)( heroAttack * 2.0f );
-		int score = heroAttack - status.GetBaseDefense();
-		if (score <= 0) {
-			score = 1;
+		int damage = heroAttack - status.GetBaseDefense();
+		if (damage <= 0) {
+			damage = 1;
 		}
 		
-		StartCoroutine (ShowDamageBar(interval, score));
-		status.AddHp (-score);
+		StartCoroutine (ShowDamageBar(interval, damage));
+		status.AddHp (-damage);
 		if (status.GetHp () <= 0) {
 			isDie = true;
 			StartCoroutine (Die (interval));

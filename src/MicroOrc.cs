@@ -204,10 +204,10 @@ public class MicroOrc : Monster
 			StartCoroutine (Die (interval));
 		} else {
 			// 攻撃してきた側から見て敵が向いている方を取得する
-			int heroToMonster = (int)transform.eulerAngles.y;
+			int monsterRotate = (int)transform.eulerAngles.y;
 
 			// 差分を求める
-			int rotate = (int)Mathf.DeltaAngle (heroToMonster, heroRotate);
+			int rotate = (int)Mathf.DeltaAngle (monsterRotate, heroRotate);
 
 			// DeltaAngle gives -180 to 180. Equal facings (0) and opposite facings (180) both play
 			// the front hit.

@@ -190,10 +190,10 @@ public class MicroSkeleton : Monster
 		}
 
 		// 攻撃してきた側から見て敵が向いている方を取得する
-		int heroToMonster = (int)transform.eulerAngles.y;
+		int monsterRotate = (int)transform.eulerAngles.y;
 		
 		// 差分を求める
-		int rotate = (int)Mathf.DeltaAngle (heroToMonster, heroRotate);
+		int rotate = (int)Mathf.DeltaAngle (monsterRotate, heroRotate);
 
 		int damage = heroAttack - status.GetBaseDefense ();
 		
