@@ -396,14 +396,14 @@ public class Murderer : Monster
 		attackTarget.Damage(interval + 0.5f, (int)transform.eulerAngles.y, status.GetBaseAttack());
 	}
 
-	public void AttackKnife(float i)
+	public void AttackKnife(float delay)
 	{
 		float interval = 0.5f;
 
 		PlayAnimationAfterIdle(interval, Anim_Throw_Knife);
-		// The throw clip starts after 0.5 seconds and the hit lands i seconds after that, so
+		// The throw clip starts after 0.5 seconds and the hit lands delay seconds after that, so
 		// farther targets are hit later.
-		gameManager.hero.Damage(interval + i, status.GetBaseAttack(), status.GetBaseSpeed(), (int)transform.eulerAngles.y, GetName());
+		gameManager.hero.Damage(interval + delay, status.GetBaseAttack(), status.GetBaseSpeed(), (int)transform.eulerAngles.y, GetName());
 	}
 
 	/// <summary>
