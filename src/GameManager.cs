@@ -98,7 +98,7 @@ public class GameManager : MonoBehaviour
             if(Floor > 10)
             {
                 //二十分の一の確率
-                saveData.SetBlackDungeon(Random.Range(0, 20) == 0 ? true : false);
+                saveData.SetBlackDungeon(Random.Range(0, 20) == 0);
             }
         }
         else
@@ -119,7 +119,7 @@ public class GameManager : MonoBehaviour
                 saveData.SaveMapSeed(Random.seed);
                 if (Floor > 10)
                 {
-                    saveData.SetBlackDungeon(Random.Range(0, 20) == 0 ? true : false);
+                    saveData.SetBlackDungeon(Random.Range(0, 20) == 0);
                 }
             }
             dungeonMaker.Make(Floor, haveMap);
@@ -160,11 +160,11 @@ public class GameManager : MonoBehaviour
         fog.Visibility = saveData.IsBlackDungeon() == true ? 1.0f : 6.5f;
 
         ///初期位置が変な場所じゃないか検査
-        Vector3 haetPos = hero.transform.position;
+        Vector3 heroPos = hero.transform.position;
         // The hero must start on a field tile. A point of (0, 0) from GetRandomPoint is taken to
         // mean no usable tile, so the floor is reseeded and reloaded instead of placing the hero
         // there.
-        if (!dungeonMaker.IsField((int)Mathf.Round(haetPos.x), (int)Mathf.Round(haetPos.z)))
+        if (!dungeonMaker.IsField((int)Mathf.Round(heroPos.x), (int)Mathf.Round(heroPos.z)))
         {
             Point p = dungeonMaker.GetRandomPoint();
             //インポートした時にクラッシュしないように仮対策
@@ -175,9 +175,9 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                haetPos.x = p.X;
-                haetPos.z = p.Y;
-                hero.transform.position = haetPos;
+                heroPos.x = p.X;
+                heroPos.z = p.Y;
+                hero.transform.position = heroPos;
                 hero.DebugInitMoveTarget();
             }
         }
@@ -679,9 +679,9 @@ public class GameManager : MonoBehaviour
                 addX = -1; addY = 0;
             }
         }
-        Vector3 tempHero = hero.GetMoveTarget();
-        int tx = (int)(Mathf.Round(tempHero.x) + addX);
-        int tz = (int)(Mathf.Round(tempHero.z) + addY);
+        Vector3 heroTarget = hero.GetMoveTarget();
+        int tx = (int)(Mathf.Round(heroTarget.x) + addX);
+        int tz = (int)(Mathf.Round(heroTarget.z) + addY);
         //階段に移動した場合
         if (dungeonMaker.IsStair(tx, tz))
         {
@@ -716,9 +716,9 @@ public class GameManager : MonoBehaviour
         //宝箱にあたった場合
         else if (HaveTreasureBoxs(tx, tz))
         {
-            TreasureBox temp = GetTreasureBox(tx, tz);
+            TreasureBox treasureBox = GetTreasureBox(tx, tz);
             // The turn passes only when GetItem returns true. Otherwise the hero keeps the turn.
-            if (temp.GetItem())
+            if (treasureBox.GetItem())
             {
                 turn = false;
                 waitForHeroAnimation = false;
@@ -901,14 +901,12 @@ public class GameManager : MonoBehaviour
     public void CollectItemsToHero()
     {
         Vector3 heroPos = hero.GetMoveTarget();
-        //アイテムの数
-        int itemNum = items.Length + treasureBoxs.Length;
         //isもうもいるので始めは1
         int searchScaleX = 1;
         int searchScaleY = 1;
-        bool isLoop = false;
+        bool isFinished = false;
         bool[] isDone = new bool[items.Length];
-        while (!isLoop)
+        while (!isFinished)
         {
             for (int i = 0; i < items.Length; i++)
             {
@@ -940,12 +938,12 @@ public class GameManager : MonoBehaviour
                     }
                 }
             }
-            isLoop = true;
+            isFinished = true;
             foreach (bool v in isDone)
             {
                 if (v == false)
                 {
-                    isLoop = false;
+                    isFinished = false;
                 }
             }
             searchScaleX++;
@@ -953,25 +951,25 @@ public class GameManager : MonoBehaviour
             // 支離滅裂な処理だが永遠にループするよりマシか
             if (searchScaleX > 15)
             {
-                isLoop = true;
+                isFinished = true;
             }
         }
         searchScaleX = 1;
         searchScaleY = 1;
-        isLoop = false;
+        isFinished = false;
         // Chests are placed after items, so the HaveItem check here sees the items at their new
         // tiles.
-        bool[] isDone2 = new bool[treasureBoxs.Length];
-        while (!isLoop)
+        bool[] isBoxDone = new bool[treasureBoxs.Length];
+        while (!isFinished)
         {
             for (int i = 0; i < treasureBoxs.Length; i++)
             {
                 if (treasureBoxs[i] == null)
                 {
-                    isDone2[i] = true;
+                    isBoxDone[i] = true;
                 }
 
-                if (isDone2[i])
+                if (isBoxDone[i])
                 {
                     continue;
                 }
@@ -988,16 +986,16 @@ public class GameManager : MonoBehaviour
                     if (!HaveTreasureBoxs(tx, ty) && !HaveItem(tx, ty) && dungeonMaker.IsField(tx, ty))
                     {
                         treasureBoxs[i].Move(tx, ty);
-                        isDone2[i] = true;
+                        isBoxDone[i] = true;
                     }
                 }
             }
-            isLoop = true;
-            foreach (bool v in isDone2)
+            isFinished = true;
+            foreach (bool v in isBoxDone)
             {
                 if (v == false)
                 {
-                    isLoop = false;
+                    isFinished = false;
                 }
             }
             searchScaleX++;
@@ -1005,7 +1003,7 @@ public class GameManager : MonoBehaviour
             // 支離滅裂な処理だが永遠にループするよりマシか
             if (searchScaleX > 15)
             {
-                isLoop = true;
+                isFinished = true;
             }
         }
     }
