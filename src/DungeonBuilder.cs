@@ -24,7 +24,7 @@ public class DungeonBuilder : MonoBehaviour {
 	/// <summary>
 	/// Held so InstantiateWall can read neighbour cells; Build sets it before any wall is placed.
 	/// </summary>
-	int[,] __field;
+	int[,] field;
 
 	// Use this for initialization
 	void Start () {
@@ -41,7 +41,7 @@ public class DungeonBuilder : MonoBehaviour {
 	/// </summary>
 	public void Build(int[,] field, int field_width, int field_height)
 	{
-		__field = field;
+		this.field = field;
 
 		for (int x = 0; x < field_width; x++)
 		{
@@ -52,13 +52,13 @@ public class DungeonBuilder : MonoBehaviour {
 					if (field[x, y] == DungeonStairs)
 					{
 						// A stairs cell gets the stairs prefab in place of a floor tile.
-						GameObject stairs = (GameObject)Instantiate(stairsPrefab, new Vector3(x-0.25f, 1, y+0.5f), transform.rotation);
+						GameObject stairs = Instantiate(stairsPrefab, new Vector3(x-0.25f, 1, y+0.5f), transform.rotation);
 						stairs.transform.Rotate(0f, 180f, 0);
 						stairs.transform.parent = transform;
 					}
 					else
 					{
-						GameObject floor = (GameObject)Instantiate(floorPrefabs[Random.Range(0, floorPrefabs.Length)], new Vector3(x, 0, y), transform.rotation);
+						GameObject floor = Instantiate(floorPrefabs[Random.Range(0, floorPrefabs.Length)], new Vector3(x, 0, y), transform.rotation);
 						floor.transform.parent = transform;
 					}
 
@@ -118,13 +118,13 @@ public class DungeonBuilder : MonoBehaviour {
 			int wall_no = Random.Range(0, 16);
 			if (wall_no == 0)
 			{
-				GameObject wall = (GameObject)Instantiate(wall_2_Prefabs[Random.Range(0, wall_2_Prefabs.Length)], new Vector3(x+addX, 0, y+addY), transform.rotation);
+				GameObject wall = Instantiate(wall_2_Prefabs[Random.Range(0, wall_2_Prefabs.Length)], new Vector3(x+addX, 0, y+addY), transform.rotation);
 				wall.transform.Rotate(0f, rotate, 0f);
 				wall.transform.parent = transform;
 			}
 			else
 			{
-				GameObject wall = (GameObject)Instantiate(wallPrefabs[Random.Range(0, wallPrefabs.Length)], new Vector3(x+addX, 0, y+addY), transform.rotation);
+				GameObject wall = Instantiate(wallPrefabs[Random.Range(0, wallPrefabs.Length)], new Vector3(x+addX, 0, y+addY), transform.rotation);
 				wall.transform.Rotate(0f, rotate, 0f);
 				wall.transform.parent = transform;
 			}
@@ -133,17 +133,17 @@ public class DungeonBuilder : MonoBehaviour {
 		// All four neighbours are read without bound checks, so the cell must not lie on the
 		// grid's outer edge. Room cells always fill the gap; road cells fill it only when they
 		// touch no room cell.
-		if ((__field[x, y] == DungeonRoad
-			 && __field[x + 1, y] != DungeonField
-			 && __field[x - 1, y] != DungeonField
-			 && __field[x, y + 1] != DungeonField
-			 && __field[x, y - 1] != DungeonField)
-			|| __field[x, y] == DungeonField)
+		if ((field[x, y] == DungeonRoad
+			 && field[x + 1, y] != DungeonField
+			 && field[x - 1, y] != DungeonField
+			 && field[x, y + 1] != DungeonField
+			 && field[x, y - 1] != DungeonField)
+			|| field[x, y] == DungeonField)
 		{
 			// Floor
-			if (isBuildWall || !(__field[x + 1, y] == DungeonRoad || __field[x - 1, y] == DungeonRoad))
+			if (isBuildWall || !(field[x + 1, y] == DungeonRoad || field[x - 1, y] == DungeonRoad))
 			{
-				GameObject floor = (GameObject)Instantiate(floorPrefabs[Random.Range(0, floorPrefabs.Length)], new Vector3(x+ (int)(addX / 2), 0, y+ (int)(addY / 2)), transform.rotation);
+				GameObject floor = Instantiate(floorPrefabs[Random.Range(0, floorPrefabs.Length)], new Vector3(x+ addX / 2, 0, y+ addY / 2), transform.rotation);
 				floor.transform.parent = transform;
 			}
 		}
@@ -183,7 +183,7 @@ public class DungeonBuilder : MonoBehaviour {
 				rotate = 90f;
 			}
 
-			GameObject corner = (GameObject)Instantiate(cornerPrefabs[Random.Range(0, cornerPrefabs.Length)], new Vector3(x + horizontalMove, 0, y + verticalMove), transform.rotation);
+			GameObject corner = Instantiate(cornerPrefabs[Random.Range(0, cornerPrefabs.Length)], new Vector3(x + horizontalMove, 0, y + verticalMove), transform.rotation);
 			corner.transform.Rotate(0f, rotate, 0f);
 			corner.transform.parent = transform;
 		}
@@ -199,25 +199,25 @@ public class DungeonBuilder : MonoBehaviour {
 		{
 			if (field[x + 1, y] == DungeonRoad)
 			{
-				GameObject arch = (GameObject)Instantiate(archPrefab, new Vector3(x + 2, 0, y - 0.5f), transform.rotation);
+				GameObject arch = Instantiate(archPrefab, new Vector3(x + 2, 0, y - 0.5f), transform.rotation);
 				arch.transform.Rotate(0f, 90f, 0f);
 				arch.transform.parent = transform;
 			}
 			else if (x - 1 >= 0 && field[x - 1, y] == DungeonRoad)
 			{
-				GameObject arch = (GameObject)Instantiate(archPrefab, new Vector3(x - 2, 0, y + 0.5f), transform.rotation);
+				GameObject arch = Instantiate(archPrefab, new Vector3(x - 2, 0, y + 0.5f), transform.rotation);
 				arch.transform.Rotate(0f, 270f, 0f);
 				arch.transform.parent = transform;
 			}
 			else if (field[x, y + 1] == DungeonRoad)
 			{
-				GameObject arch = (GameObject)Instantiate(archPrefab, new Vector3(x + 0.5f, 0, y + 2), transform.rotation);
+				GameObject arch = Instantiate(archPrefab, new Vector3(x + 0.5f, 0, y + 2), transform.rotation);
 				arch.transform.Rotate(0f, 0f, 0f);
 				arch.transform.parent = transform;
 			}
 			else if (y - 1 >= 0 && field[x, y - 1] == DungeonRoad)
 			{
-				GameObject arch = (GameObject)Instantiate(archPrefab, new Vector3(x - 0.5f, 0, y - 2), transform.rotation);
+				GameObject arch = Instantiate(archPrefab, new Vector3(x - 0.5f, 0, y - 2), transform.rotation);
 				arch.transform.Rotate(0f, 180f, 0f);
 				arch.transform.parent = transform;
 			}
@@ -250,7 +250,7 @@ public class DungeonBuilder : MonoBehaviour {
 			{
 				for (int i = y - 1; i <= y + 1; i++)
 				{
-					if (field[x, i] > 0)
+					if (field[x, i] > DungeonNone)
 					{
 						res++;
 					}
@@ -275,7 +275,7 @@ public class DungeonBuilder : MonoBehaviour {
 			{
 				for (int i = y - 1; i <= y + 1; i++)
 				{
-					if (field[x, i] > 0)
+					if (field[x, i] > DungeonNone)
 					{
 						res++;
 					}
@@ -300,7 +300,7 @@ public class DungeonBuilder : MonoBehaviour {
 			{
 				for (int i = x - 1; i <= x + 1; i++)
 				{
-					if (field[i, y] > 0)
+					if (field[i, y] > DungeonNone)
 					{
 						res++;
 					}
@@ -325,7 +325,7 @@ public class DungeonBuilder : MonoBehaviour {
 			{
 				for (int i = x - 1; i <= x + 1; i++)
 				{
-					if (field[i, y] > 0)
+					if (field[i, y] > DungeonNone)
 					{
 						res++;
 					}
