@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Builds every object on a floor: either from saved status rows (the Build* methods that take
@@ -115,7 +114,7 @@ public class DungeonObjectBuilder : MonoBehaviour {
 		heroStatus.SetDictionary (status);
 
 		// キャラ生成
-		Hero instance = (Hero)Instantiate (heroPrefab, heroStatus.GetVector3(), this.transform.rotation);
+		Hero instance = Instantiate (heroPrefab, heroStatus.GetVector3(), this.transform.rotation);
 		instance.transform.parent = this.transform;
 		// The rotation is set after parenting, so the saved angle is applied as a world Y rotation
 		// and is not inherited from this transform's orientation.
@@ -129,43 +128,41 @@ public class DungeonObjectBuilder : MonoBehaviour {
 	public void BuildMonster(System.Collections.IList _status) {
 		if (_status == null) return;
 
-		List<Dictionary<string, string>> monsters = new List<Dictionary<string, string>>();
-
 		foreach (System.Collections.IDictionary row in _status) {
 			Status monsterStatus = new Status ();
 			monsterStatus.SetDictionary (row);
 
 			Monster instance = null;
 			if (monsterStatus.type == DungeonObjectBuilder.MicroDragon) {
-				instance = (Monster)Instantiate (microDragonPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (microDragonPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.MicroGhost) {
-				instance = (Monster)Instantiate(microGhostPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(microGhostPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.MicroMummy) {
-				instance = (Monster)Instantiate(microMummyPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(microMummyPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.MicroOrc) {
-				instance = (Monster)Instantiate(microOrcPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(microOrcPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.MicroSkeleton) {
-				instance = (Monster)Instantiate(microSkeletonPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(microSkeletonPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.MicroWerewolf) {
-				instance = (Monster)Instantiate(microWerewolfPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(microWerewolfPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.MicroZombie) {
-				instance = (Monster)Instantiate(microZombiePrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(microZombiePrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.Commoner) {
-				instance = (Monster)Instantiate(commonerPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(commonerPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.Fatty) {
-				instance = (Monster)Instantiate(fattyPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(fattyPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.King) {
-				instance = (Monster)Instantiate(kingPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(kingPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.Murderer) {
-				instance = (Monster)Instantiate(murdererPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(murdererPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.Snapper) {
-				instance = (Monster)Instantiate(snapperPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(snapperPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.Witch) {
-				instance = (Monster)Instantiate(WitchPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(WitchPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.MicroDemon) {
-				instance = (Monster)Instantiate(microDemonPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(microDemonPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			} else if (monsterStatus.type == DungeonObjectBuilder.Baby) {
-				instance = (Monster)Instantiate(babyPrefab, monsterStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate(babyPrefab, monsterStatus.GetVector3(), this.transform.rotation);
 			}
 
 			// Init receives the full saved status, so state beyond position and rotation comes
@@ -185,39 +182,37 @@ public class DungeonObjectBuilder : MonoBehaviour {
 	public void BuildItem(System.Collections.IList _status) {
 		if (_status == null) return;
 
-		List<Dictionary<string, string>> items = new List<Dictionary<string, string>>();
-
 		foreach (System.Collections.IDictionary row in _status) {
 			ItemStatus itemStatus = new ItemStatus ();
 			itemStatus.SetDictionary (row);
 
 			ItemObject instance = null;
 			if (itemStatus.itemType == DungeonObjectBuilder.Coin_S) {
-				instance = (ItemObject)Instantiate (coin_S_Prefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (coin_S_Prefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Coin_M) {
-				instance = (ItemObject)Instantiate (coin_M_Prefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (coin_M_Prefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Coin_L) {
-				instance = (ItemObject)Instantiate (coin_L_Prefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (coin_L_Prefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Fg_Potion_S) {
-				instance = (ItemObject)Instantiate (fg_S_Prefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (fg_S_Prefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Fg_Potion_M) {
-				instance = (ItemObject)Instantiate (fg_M_Prefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (fg_M_Prefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Fg_Potion_L) {
-				instance = (ItemObject)Instantiate (fg_L_Prefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (fg_L_Prefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Mg_Potion_S) {
-				instance = (ItemObject)Instantiate (mg_S_Prefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (mg_S_Prefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Mg_Potion_M) {
-				instance = (ItemObject)Instantiate (mg_M_Prefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (mg_M_Prefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Mg_Potion_L) {
-				instance = (ItemObject)Instantiate (mg_L_Prefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (mg_L_Prefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Scroll) {
-				instance = (ItemObject)Instantiate (scrollPrefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (scrollPrefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Book) {
-				instance = (ItemObject)Instantiate (bookPrefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (bookPrefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.Gem) {
-				instance = (ItemObject)Instantiate (gemPrefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (gemPrefab, itemStatus.GetVector3(), this.transform.rotation);
 			} else if (itemStatus.itemType == DungeonObjectBuilder.End_BOOK) {
-				instance = (ItemObject)Instantiate (endBookPrefab, itemStatus.GetVector3(), this.transform.rotation);
+				instance = Instantiate (endBookPrefab, itemStatus.GetVector3(), this.transform.rotation);
 			}
 
 			// This step relies on every row's itemType matching one of the item codes above,
@@ -234,21 +229,19 @@ public class DungeonObjectBuilder : MonoBehaviour {
 	public void BuildTreasure(System.Collections.IList _status) {
 		if (_status == null) return;
 
-		List<Dictionary<string, string>> treasures = new List<Dictionary<string, string>>();
-
 		foreach (System.Collections.IDictionary row in _status) {
 			TreasureStatus status = new TreasureStatus ();
 			status.SetDictionary (row);
 
 			TreasureBox instance = null;
 			if (status.type == DungeonObjectBuilder.TreasureBox_0) {
-				instance = (TreasureBox)Instantiate (treasureBox_0_Prefab, status.GetVector3(), this.transform.rotation);
+				instance = Instantiate (treasureBox_0_Prefab, status.GetVector3(), this.transform.rotation);
 			} else if (status.type == DungeonObjectBuilder.TreasureBox_S) {
-				instance = (TreasureBox)Instantiate (treasureBox_S_Prefab, status.GetVector3(), this.transform.rotation);
+				instance = Instantiate (treasureBox_S_Prefab, status.GetVector3(), this.transform.rotation);
 			} else if (status.type == DungeonObjectBuilder.TreasureBox_M) {
-				instance = (TreasureBox)Instantiate (treasureBox_M_Prefab, status.GetVector3(), this.transform.rotation);
+				instance = Instantiate (treasureBox_M_Prefab, status.GetVector3(), this.transform.rotation);
 			} else if (status.type == DungeonObjectBuilder.TreasureBox_L) {
-				instance = (TreasureBox)Instantiate (treasureBox_L_Prefab, status.GetVector3(), this.transform.rotation);
+				instance = Instantiate (treasureBox_L_Prefab, status.GetVector3(), this.transform.rotation);
 			}
 			instance.transform.parent = this.transform;
 			instance.transform.rotation = Quaternion.Euler (0, status.rotate, 0);
@@ -309,7 +302,7 @@ public class DungeonObjectBuilder : MonoBehaviour {
 		for (var x = 0; x < field_width; x++) {
 			for (var y = 0; y < field_height; y++) {
 				if (objects[x,y] == DungeonObjectBuilder.Hero) {
-					Hero heroInstance = (Hero)Instantiate (heroPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Hero heroInstance = Instantiate (heroPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					heroInstance.transform.parent = this.transform;
 					break;
 				}
@@ -322,136 +315,136 @@ public class DungeonObjectBuilder : MonoBehaviour {
 			for (var y = 0; y < field_height; y++) {
 				// 敵
 				if (objects[x,y] == DungeonObjectBuilder.MicroDragon) {
-					Monster instance = (Monster)Instantiate (microDragonPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (microDragonPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.MicroGhost) {
-					Monster instance = (Monster)Instantiate (microGhostPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (microGhostPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.MicroMummy) {
-					Monster instance = (Monster)Instantiate (microMummyPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (microMummyPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.MicroOrc) {
-					Monster instance = (Monster)Instantiate (microOrcPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (microOrcPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.MicroSkeleton) {
-					Monster instance = (Monster)Instantiate (microSkeletonPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (microSkeletonPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.MicroWerewolf) {
-					Monster instance = (Monster)Instantiate (microWerewolfPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (microWerewolfPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Witch) {
-					Monster instance = (Monster)Instantiate (WitchPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (WitchPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.MicroZombie) {
-					Monster instance = (Monster)Instantiate (microZombiePrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (microZombiePrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Commoner) {
-					Monster instance = (Monster)Instantiate (commonerPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (commonerPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Fatty) {
-					Monster instance = (Monster)Instantiate (fattyPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (fattyPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.King) {
-					Monster instance = (Monster)Instantiate (kingPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (kingPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Murderer) {
-					Monster instance = (Monster)Instantiate (murdererPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (murdererPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Snapper) {
-					Monster instance = (Monster)Instantiate (snapperPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (snapperPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.MicroDemon) {
-					Monster instance = (Monster)Instantiate (microDemonPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (microDemonPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Baby) {
-					Monster instance = (Monster)Instantiate (babyPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					Monster instance = Instantiate (babyPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.InitMonster (floor, field, field_width, field_height);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.TreasureBox_0) {
 					// 宝箱
-					TreasureBox instance = (TreasureBox)Instantiate (treasureBox_0_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					TreasureBox instance = Instantiate (treasureBox_0_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.rotation = Quaternion.Euler (new Vector3(0, (Random.Range(0, 2) == 0)? 90 : 180, 0));
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.TreasureBox_S) {
 					// 宝箱
-					TreasureBox instance = (TreasureBox)Instantiate (treasureBox_S_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					TreasureBox instance = Instantiate (treasureBox_S_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.rotation = Quaternion.Euler (new Vector3(0, (Random.Range(0, 2) == 0)? 90 : 180, 0));
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.TreasureBox_M) {
 					// 宝箱
-					TreasureBox instance = (TreasureBox)Instantiate (treasureBox_M_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					TreasureBox instance = Instantiate (treasureBox_M_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.rotation = Quaternion.Euler (new Vector3(0, (Random.Range(0, 2) == 0)? 90 : 180, 0));
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.TreasureBox_L) {
 					// 宝箱
-					TreasureBox instance = (TreasureBox)Instantiate (treasureBox_L_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					TreasureBox instance = Instantiate (treasureBox_L_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.rotation = Quaternion.Euler (new Vector3(0, (Random.Range(0, 2) == 0)? 90 : 180, 0));
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Coin_S) {
 					// コイン
-					ItemObject instance = (ItemObject)Instantiate (coin_S_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (coin_S_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Coin_M) {
 					// コイン
-					ItemObject instance = (ItemObject)Instantiate (coin_M_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (coin_M_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Coin_L) {
 					// コイン
-					ItemObject instance = (ItemObject)Instantiate (coin_L_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (coin_L_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Fg_Potion_S) {
 					// アイテム
-					ItemObject instance = (ItemObject)Instantiate (fg_S_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (fg_S_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Fg_Potion_M) {
 					// アイテム
-					ItemObject instance = (ItemObject)Instantiate (fg_M_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (fg_M_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Fg_Potion_L) {
 					// アイテム
-					ItemObject instance = (ItemObject)Instantiate (fg_L_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (fg_L_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Mg_Potion_S) {
 					// アイテム
-					ItemObject instance = (ItemObject)Instantiate (mg_S_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (mg_S_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Mg_Potion_M) {
 					// アイテム
-					ItemObject instance = (ItemObject)Instantiate (mg_M_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (mg_M_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Mg_Potion_L) {
 					// アイテム
-					ItemObject instance = (ItemObject)Instantiate (mg_L_Prefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (mg_L_Prefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Scroll) {
 					// アイテム
-					ItemObject instance = (ItemObject)Instantiate (scrollPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (scrollPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Book) {
 					// アイテム
-					ItemObject instance = (ItemObject)Instantiate (bookPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (bookPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.Gem) {
 					// アイテム
-					ItemObject instance = (ItemObject)Instantiate (gemPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (gemPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				} else if (objects[x,y] == DungeonObjectBuilder.End_BOOK) {
 					// アイテム
-					ItemObject instance = (ItemObject)Instantiate (endBookPrefab, new Vector3(x, 0, y), this.transform.rotation);
+					ItemObject instance = Instantiate (endBookPrefab, new Vector3(x, 0, y), this.transform.rotation);
 					instance.transform.parent = this.transform;
 				}
 			}
@@ -461,13 +454,13 @@ public class DungeonObjectBuilder : MonoBehaviour {
 	/// <summary>
 	/// Picks the hero's cell. It scans floor cells in x-then-y order, and each one has a 1 in 128
 	/// chance of being chosen. Full passes repeat until a cell wins. The loop has no exit other
-	/// than that return, so the field must contain at least one cell equal to 1.
+	/// than that return, so the field must contain at least one DungeonField cell.
 	/// </summary>
 	void AddHero(int[,] field, int field_width, int field_height) {
 		while (true)
 		for (var x = 0; x < field_width; x++) {
 			for (var y = 0; y < field_height; y++) {
-				if (field [x, y] == 1) {
+				if (field [x, y] == DungeonBuilder.DungeonField) {
 					int rand = Random.Range (0, 128);
 					if (rand == 0) {
 						objects [x, y] = DungeonObjectBuilder.Hero;
@@ -485,7 +478,7 @@ public class DungeonObjectBuilder : MonoBehaviour {
 		while (true)
 			for (var x = 0; x < field_width; x++) {
 				for (var y = 0; y < field_height; y++) {
-					if (field [x, y] == 1 && objects [x, y] != DungeonObjectBuilder.Hero) {
+					if (field [x, y] == DungeonBuilder.DungeonField && objects [x, y] != DungeonObjectBuilder.Hero) {
 						int rand = Random.Range (0, 128);
 						if (rand == 0) {
 							objects [x, y] = DungeonObjectBuilder.End_BOOK;
@@ -513,7 +506,7 @@ public class DungeonObjectBuilder : MonoBehaviour {
 		for (int repeat = 0; repeat < 4; repeat++)
 			for (var x = 0; x < field_width; x++) {
 				for (var y = 0; y < field_height; y++) {
-					if (field [x, y] == 1 && objects[x,y] != DungeonObjectBuilder.Hero) {
+					if (field [x, y] == DungeonBuilder.DungeonField && objects[x,y] != DungeonObjectBuilder.Hero) {
 						// With 4 passes at 1 in 128, each floor cell has about 4/128, roughly 3%,
 						// of being rolled before any cap applies. At 1 in 64 that becomes about
 						// 6%.
@@ -827,19 +820,19 @@ public class DungeonObjectBuilder : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Places boxes on free floor cells that have no orthogonal neighbour equal to 2. Each eligible
+	/// Places boxes on free floor cells that have no orthogonal DungeonRoad neighbour. Each eligible
 	/// cell has a 1 in 256 chance of getting a box, or 1 in 8 when boxes are boosted.
 	/// </summary>
 	void AddTreasureBox(int floor, int[,] field, int field_width, int field_height) {
 		// 通常の床を調べ宝箱を配置
 		for (var x = 0; x < field_width; x++) {
 			for (var y = 0; y < field_height; y++) {
-				if (field [x, y] == 1 && objects[x,y] != DungeonObjectBuilder.Hero) {
+				if (field [x, y] == DungeonBuilder.DungeonField && objects[x,y] != DungeonObjectBuilder.Hero) {
 					// The bounds checks keep the neighbour lookups inside the grid on edge cells.
-					if (x > 0 && field [x - 1, y] == 2) { continue; }
-					if (x < field_width - 1 && field [x + 1, y] == 2) { continue; }
-					if (y > 0 && field [x, y - 1] == 2) { continue; }
-					if (y < field_height - 1 && field [x, y + 1] == 2) { continue; }
+					if (x > 0 && field [x - 1, y] == DungeonBuilder.DungeonRoad) { continue; }
+					if (x < field_width - 1 && field [x + 1, y] == DungeonBuilder.DungeonRoad) { continue; }
+					if (y > 0 && field [x, y - 1] == DungeonBuilder.DungeonRoad) { continue; }
+					if (y < field_height - 1 && field [x, y + 1] == DungeonBuilder.DungeonRoad) { continue; }
 
 					int rand = Random.Range (0, box_land? 8 : 256);
 					if (rand == 0) {
@@ -932,7 +925,7 @@ public class DungeonObjectBuilder : MonoBehaviour {
 		// 通常の床を調べアイテムを配置
 		for (var x = 0; x < field_width; x++) {
 			for (var y = 0; y < field_height; y++) {
-				if (field [x, y] == 1 && objects[x,y] != DungeonObjectBuilder.Hero) {
+				if (field [x, y] == DungeonBuilder.DungeonField && objects[x,y] != DungeonObjectBuilder.Hero) {
 					// With the coin boost, every floor cell has a 1 in 4 chance of a coin: 5% L,
 					// 20% M, 75% S. No other item type is placed in that case.
 					if (coin_land) {
