@@ -130,7 +130,7 @@ public class Hero : HeroBase
 
         // Item type 100 ends the game instead of being picked up. Returning false keeps it out of
         // the inventory.
-        if (item.itemType == 100)
+        if (item.itemType == DungeonObjectBuilder.End_BOOK)
         {
             gameManager.ToEnd();
             return false;
@@ -138,7 +138,6 @@ public class Hero : HeroBase
 
         GameData gameData = FindObjectOfType<GameData>();
         Item i = gameData.GetItemForItemType(item.itemType);
-        SaveData saveData = FindObjectOfType<SaveData>();
 
         if (i == null)
         {
@@ -278,7 +277,7 @@ public class Hero : HeroBase
         if (isMove)
         {
             Vector3 from = this.transform.position;
-            this.transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref zero, walkSpeed);
+            this.transform.position = Vector3.SmoothDamp(transform.position, moveTarget, ref velocity, walkSpeed);
             if (Vector3.Distance(from, transform.position) < 0.01F)
             {
                 isMove = false;
@@ -320,7 +319,6 @@ public class Hero : HeroBase
     private void Walk(Vector3 target, float rotate)
     {
         PlayAnimation(Anim_Walk);
-        Vector3 pos = transform.position;
         this.moveTarget = target;
         transform.rotation = Quaternion.Euler(0, rotate, 0);
         isMove = true;
@@ -514,8 +512,6 @@ public class Hero : HeroBase
             return;
         }
 
-        int h = (int)transform.eulerAngles.y;
-        int m = (int)Mathf.DeltaAngle(h, enemyRotate);
         int damage = GetMagicDamage(enemyAttack);
         if ((GetHp() + damage) > 0)
         {
@@ -1276,7 +1272,7 @@ public class Hero : HeroBase
         useMagicParticle.Stop();
 
         SoundManager.PlaySE(SoundManager.SE.CARE);
-        UnityEngine.Object ps = Instantiate(care_particle_prefab, transform.position, transform.rotation);
+        Instantiate(care_particle_prefab, transform.position, transform.rotation);
 
         yield return new WaitForSeconds(walkSpeed);
         PlayAnimation(Anim_Idle);
@@ -1305,8 +1301,8 @@ public class Hero : HeroBase
     /// </summary>
     public void Destruct(string name)
     {
-        ParticleSystem b = Instantiate(rock3_particle_prefab);
-        b.transform.position = transform.position;
+        ParticleSystem ps = Instantiate(rock3_particle_prefab);
+        ps.transform.position = transform.position;
         Damage(0, 99999, 99999, 0, name);
         foreach (Monster m in gameManager.monsters)
         {

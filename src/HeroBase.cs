@@ -62,7 +62,7 @@ public class HeroBase : MonoBehaviour {
     private bool isOurLady = false;
     private bool isDie = false;
 
-    public Vector3 zero = Vector3.zero;
+    public Vector3 velocity = Vector3.zero;
 
     // Use this for initialization
     void Awake () {
