@@ -73,7 +73,7 @@ public class TreasureBox : MonoBehaviour {
 				SoundManager.PlaySE (SoundManager.SE.T_NEGATIVE, 1f);
 				Vector3 pos = transform.position;
 				pos.y = 2f;
-				ParticleSystem trap = Instantiate( trapParticlePrefab, pos, transform.rotation ) as ParticleSystem;
+				ParticleSystem trap = Instantiate( trapParticlePrefab, pos, transform.rotation );
 				trap.Play();
 
 				if(hero.gameManager!=null){
@@ -161,8 +161,8 @@ public class TreasureBox : MonoBehaviour {
 			if(getItemParticle!=null){
 				Vector3 pos = transform.position;
 				pos.y = 1f;
-				ParticleSystem trap = Instantiate( getItemParticle, pos, Quaternion.Euler( Vector3.zero ) ) as ParticleSystem;
-				trap.Play();
+				ParticleSystem particle = Instantiate( getItemParticle, pos, Quaternion.Euler( Vector3.zero ) );
+				particle.Play();
 			}
 		}
 		

@@ -43,6 +43,6 @@ public class TreasureStatus
 
     public Vector3 GetVector3()
     {
-        return new Vector3((float)x, (float)y, (float)z);
+        return new Vector3(x, y, z);
     }
 }
