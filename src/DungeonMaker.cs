@@ -117,8 +117,8 @@ public class DungeonMaker : MonoBehaviour {
 		room_numbers = new int[side, front];
 		// Numbers rooms 1..room_count in scan order. One pass numbers them all, so the loop ends
 		// after it.
-		int num = 0;
-		while (num < room_count)
+		int room_no = 0;
+		while (room_no < room_count)
 		{
 			for (int x = 0; x < side; x++)
 			{
@@ -128,8 +128,8 @@ public class DungeonMaker : MonoBehaviour {
 					{
 						if (room_numbers[x, y] == 0)
 						{
-							room_numbers[x, y] = num + 1;
-							num++;
+							room_numbers[x, y] = room_no + 1;
+							room_no++;
 						}
 					}
 				}
@@ -143,11 +143,11 @@ public class DungeonMaker : MonoBehaviour {
 		field = new int[field_width, field_height];
 
 		// Add Rooms
-		num = 1;
+		room_no = 1;
 		// Numbers follow scan order, so one pass carves every room in number order. That includes
-		// the last room, which is matched after num already equals room_count. Each room gets a
+		// the last room, which is matched after room_no already equals room_count. Each room gets a
 		// road to the next one, chaining them all.
-		while (num < room_count)
+		while (room_no < room_count)
 		{
 			for (int x = 0; x < side; x++)
 			{
@@ -155,12 +155,12 @@ public class DungeonMaker : MonoBehaviour {
 				{
 					if (rooms[x, y])
 					{
-						if (room_numbers[x, y] == num)
+						if (room_numbers[x, y] == room_no)
 						{
 							AddField(field, x, y, room_size[x, y]);
-							num++;
+							room_no++;
 							// The last room has no next room, so it gets no road from here.
-							if (num <= room_count)
+							if (room_no <= room_count)
 							{
 								for (int to_x = 0; to_x < side; to_x++)
 								{
@@ -168,7 +168,7 @@ public class DungeonMaker : MonoBehaviour {
 									{
 										if (rooms[to_x, to_y])
 										{
-											if (room_numbers[to_x, to_y] == num)
+											if (room_numbers[to_x, to_y] == room_no)
 											{
 												AddRoad(field, x, y, to_x, to_y);
 											}
@@ -524,9 +524,9 @@ public class DungeonMaker : MonoBehaviour {
 	/// sets change. The first draw clears 256×256 pixels, so the texture must be at least that size
 	/// and readable for SetPixel.
 	/// </summary>
-	public void ShowMap(bool b, Image map)
+	public void ShowMap(bool visible, Image map)
 	{
-		showMap = b;
+		showMap = visible;
 		if (showMap && time > 0.25f)
 		{
 			// Subtracting instead of resetting keeps the 0.25 s cadence when frames overshoot.
