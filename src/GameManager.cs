@@ -447,16 +447,16 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public float GetDownTimeT()
     {
-        float a = Time.timeScale;
-        if (a >= 7)
+        float timeScale = Time.timeScale;
+        if (timeScale >= 7)
         {
             return 1.5f;
         }
-        else if (a >= 5)
+        else if (timeScale >= 5)
         {
             return 1.0f;
         }
-        else if (a >= 3)
+        else if (timeScale >= 3)
         {
             return 0.75f;
         }

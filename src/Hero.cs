@@ -259,11 +259,11 @@ public class Hero : HeroBase
     /// </summary>
     public void EatPredecarBean()
     {
-        int i = LevelManager.experiencePoints[GetLevel()];
+        int current = LevelManager.experiencePoints[GetLevel()];
         if (GetLevel() + 1 < LevelManager.experiencePoints.Length)
         {
             int next = LevelManager.experiencePoints[GetLevel() + 1];
-            AddExperiencePoint(next - i);
+            AddExperiencePoint(next - current);
         }
     }
 
