@@ -35,8 +35,8 @@ public class UIToast : MonoBehaviour {
 
         // Dividing by timeScale keeps fades in real time. The background goes from 0 to 0.5 at 2
         // per second, which takes 0.25 s at any scale.
-        float two = 2f / Time.timeScale;
-        float three = 3f / Time.timeScale;
+        float slowRate = 2f / Time.timeScale;
+        float fastRate = 3f / Time.timeScale;
 
         message.text = text;
 
@@ -44,7 +44,7 @@ public class UIToast : MonoBehaviour {
         while (bgColor.a < 0.5f)
         {
 
-            bgColor.a += Time.deltaTime * two;
+            bgColor.a += Time.deltaTime * slowRate;
 
             if (bgColor.a > 0.5f)
             {
@@ -61,7 +61,7 @@ public class UIToast : MonoBehaviour {
         while (meColor.a < 1.0f)
         {
 
-            meColor.a += Time.deltaTime * three;
+            meColor.a += Time.deltaTime * fastRate;
 
             if (meColor.a > 1.0f)
             {
@@ -78,14 +78,14 @@ public class UIToast : MonoBehaviour {
 
         while (meColor.a > 0.5f)
         {
-            meColor.a -= Time.deltaTime * three;
+            meColor.a -= Time.deltaTime * fastRate;
             message.color = meColor;
             yield return null;
         }
 
         while (meColor.a > 0.0f)
         {
-            meColor.a -= Time.deltaTime * two;
+            meColor.a -= Time.deltaTime * slowRate;
             // From here the background alpha follows the text alpha, so both reach zero together.
             bgColor.a = meColor.a;
             bg.color = bgColor;
