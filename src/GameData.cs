@@ -137,43 +137,43 @@ public class GameData : MonoBehaviour {
 	/// </summary>
 	public Item GetItemForItemType(int itemType)
 	{
-		if (itemType == 54)
+		if (itemType == DungeonObjectBuilder.Coin_S)
 		{
 			return GetItem(52);
 		}
-		if (itemType == 55)
+		if (itemType == DungeonObjectBuilder.Coin_M)
 		{
 			return GetItem(53);
 		}
-		if (itemType == 56)
+		if (itemType == DungeonObjectBuilder.Coin_L)
 		{
 			return GetItem(54);
 		}
-		if (itemType == 57)
+		if (itemType == DungeonObjectBuilder.Mg_Potion_S)
 		{
 			return GetItem(30);
 		}
-		if (itemType == 58)
+		if (itemType == DungeonObjectBuilder.Mg_Potion_M)
 		{
 			return GetItem(31);
 		}
-		if (itemType == 59)
+		if (itemType == DungeonObjectBuilder.Mg_Potion_L)
 		{
 			return GetItem(32);
 		}
-		if (itemType == 60)
+		if (itemType == DungeonObjectBuilder.Fg_Potion_S)
 		{
 			return GetItem(33);
 		}
-		if (itemType == 61)
+		if (itemType == DungeonObjectBuilder.Fg_Potion_M)
 		{
 			return GetItem(34);
 		}
-		if (itemType == 62)
+		if (itemType == DungeonObjectBuilder.Fg_Potion_L)
 		{
 			return GetItem(35);
 		}
-		if (itemType == 63)
+		if (itemType == DungeonObjectBuilder.Scroll)
 		{
 			if (not_return_scroll)
 			{
@@ -188,11 +188,11 @@ public class GameData : MonoBehaviour {
 				return GetItem(ids[UnityEngine.Random.Range(0, ids.Length)]);
 			}
 		}
-		if (itemType == 64)
+		if (itemType == DungeonObjectBuilder.Book)
 		{
 			return GetItem(55);
 		}
-		if (itemType == 65)
+		if (itemType == DungeonObjectBuilder.Gem)
 		{
 			return GetItem(56);
 		}
