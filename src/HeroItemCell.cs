@@ -79,15 +79,15 @@ public class HeroItemCell : MonoBehaviour {
     // In the game menu, equipment shows only its nonzero stats, one "label : value" line each. For
     // example, attack 3 and speed 1 give two lines and nothing for the other stats.
     if (model == null) {
-      var tmp = string.Empty;
-      if (_model.attack != 0) { tmp += string.Format("{0} : {1}\n", TextManager.GetStatus(TextManager.Status.Attack), _model.attack); }
-      if (_model.defense != 0) { tmp += string.Format("{0} : {1}\n", TextManager.GetStatus(TextManager.Status.Defense), _model.defense); }
-      if (_model.speed != 0) { tmp += string.Format("{0} : {1}\n", TextManager.GetStatus(TextManager.Status.Speed), _model.speed); }
-      if (_model.m_attack != 0) { tmp += string.Format("{0} : {1}\n", TextManager.GetStatus(TextManager.Status.M_Attack), _model.m_attack); }
-      if (_model.m_defense != 0) { tmp += string.Format("{0} : {1}\n", TextManager.GetStatus(TextManager.Status.M_Defense), _model.m_defense); }
-      if (_model.shield != 0) { tmp += string.Format("{0} : {1}\n", TextManager.GetStatus(TextManager.Status.Shield), _model.shield); }
+      var stats = string.Empty;
+      if (_model.attack != 0) { stats += string.Format("{0} : {1}\n", TextManager.GetStatus(TextManager.Status.Attack), _model.attack); }
+      if (_model.defense != 0) { stats += string.Format("{0} : {1}\n", TextManager.GetStatus(TextManager.Status.Defense), _model.defense); }
+      if (_model.speed != 0) { stats += string.Format("{0} : {1}\n", TextManager.GetStatus(TextManager.Status.Speed), _model.speed); }
+      if (_model.m_attack != 0) { stats += string.Format("{0} : {1}\n", TextManager.GetStatus(TextManager.Status.M_Attack), _model.m_attack); }
+      if (_model.m_defense != 0) { stats += string.Format("{0} : {1}\n", TextManager.GetStatus(TextManager.Status.M_Defense), _model.m_defense); }
+      if (_model.shield != 0) { stats += string.Format("{0} : {1}\n", TextManager.GetStatus(TextManager.Status.Shield), _model.shield); }
 
-      scroll.dialog.SetText(Application.systemLanguage == SystemLanguage.Japanese ? _model.name_j : _model.name_u, tmp);
+      scroll.dialog.SetText(Application.systemLanguage == SystemLanguage.Japanese ? _model.name_j : _model.name_u, stats);
 
       // The left button toggles equipping, so its label follows the current e flag.
       if (_model.e) {
@@ -120,8 +120,7 @@ public class HeroItemCell : MonoBehaviour {
       } else {
         hero.DeleteItem(model);
       }
-      TitleMenuScrollView _scroll = FindObjectOfType<TitleMenuScrollView>();
-      _scroll.ShowItems(true);
+      scroll.ShowItems(true);
       SoundManager.PlaySE(SoundManager.SE.DELETE_ITEM);
     } else {
       SoundManager.PlaySE(SoundManager.SE.CANCEL_ITEM);
@@ -175,9 +174,9 @@ public class HeroItemCell : MonoBehaviour {
           } else if (id == 4) {
             // Picks any carried item at random, which may be this item itself, and replaces it
             // with item 48. An empty list would make the index invalid.
-            var potentialDrags = hero.GetItems();
-            var tmp = Random.Range(0, potentialDrags.Count);
-            hero.DeleteItem(potentialDrags[tmp]);
+            var items = hero.GetItems();
+            var index = Random.Range(0, items.Count);
+            hero.DeleteItem(items[index]);
             var gameData = FindObjectOfType<GameData>();
             hero.AddItem(gameData.GetItem(48));
           } else if (id == 5) {
@@ -189,10 +188,10 @@ public class HeroItemCell : MonoBehaviour {
           } else if (id == 18) {
             // The eight neighbouring cells around the hero's move target. Each monster found there
             // is stopped.
-            Point[] firms = new Point[] { new Point(0, -1), new Point(0, 1), new Point(-1, 0), new Point(1, 0), new Point(1, -1), new Point(-1, 1), new Point(-1, -1), new Point(1, 1) };
+            Point[] offsets = new Point[] { new Point(0, -1), new Point(0, 1), new Point(-1, 0), new Point(1, 0), new Point(1, -1), new Point(-1, 1), new Point(-1, -1), new Point(1, 1) };
             Vector3 targetPosition = hero.GetMoveTarget();
             GameManager gameManager = FindObjectOfType<GameManager>();
-            foreach (var p in firms) {
+            foreach (var p in offsets) {
               // Positions are rounded to whole grid cells before the offset is added, e.g. x 3.49
               // plus offset 1 gives cell 4.
               Monster monster = gameManager.GetMonster((int)(Mathf.Round(targetPosition.x) + p.X), (int)(Mathf.Round(targetPosition.z) + p.Y));
@@ -218,21 +217,21 @@ public class HeroItemCell : MonoBehaviour {
               }
             }
           } else if (id == 23) {
-            var potentialDrags = hero.GetEquipment();
-            foreach (var potentialDrag in potentialDrags) {
+            var pieces = hero.GetEquipment();
+            foreach (var piece in pieces) {
               // Random.Range with ints excludes the upper bound, so each nonzero stat grows by 0
               // or 1. Stats at zero are never raised.
-              if (potentialDrag.attack != 0) { potentialDrag.attack += Random.Range(0, 2); }
-              if (potentialDrag.defense != 0) { potentialDrag.defense += Random.Range(0, 2); }
-              if (potentialDrag.speed != 0) { potentialDrag.speed += Random.Range(0, 2); }
-              if (potentialDrag.shield != 0) { potentialDrag.shield += Random.Range(0, 2); }
-              if (potentialDrag.m_attack != 0) { potentialDrag.m_attack += Random.Range(0, 2); }
-              if (potentialDrag.m_defense != 0) { potentialDrag.m_defense += Random.Range(0, 2); }
+              if (piece.attack != 0) { piece.attack += Random.Range(0, 2); }
+              if (piece.defense != 0) { piece.defense += Random.Range(0, 2); }
+              if (piece.speed != 0) { piece.speed += Random.Range(0, 2); }
+              if (piece.shield != 0) { piece.shield += Random.Range(0, 2); }
+              if (piece.m_attack != 0) { piece.m_attack += Random.Range(0, 2); }
+              if (piece.m_defense != 0) { piece.m_defense += Random.Range(0, 2); }
             }
           } else if (id == 24) {
-            var potentialDrags = hero.GetItems();
-            var tmp = Random.Range(0, potentialDrags.Count);
-            hero.DeleteItem(potentialDrags[tmp]);
+            var items = hero.GetItems();
+            var index = Random.Range(0, items.Count);
+            hero.DeleteItem(items[index]);
             var gameData = FindObjectOfType<GameData>();
             hero.AddItem(gameData.GetItem(50));
           } else if (id == 25) {
@@ -294,9 +293,9 @@ public class HeroItemCell : MonoBehaviour {
             GameData gameData = FindObjectOfType<GameData>();
             // Casts a random spell with magic_id 9 to 12, since the upper bound is excluded. This
             // branch does not call UseItem.
-            var magic = Random.Range(9, 13);
+            var magicId = Random.Range(9, 13);
             foreach (var m in gameData.GetMagicList()) {
-              if (m.magic_id == magic) {
+              if (m.magic_id == magicId) {
                 hero.UseMagic(false, m);
               }
             }
@@ -315,9 +314,9 @@ public class HeroItemCell : MonoBehaviour {
           } else if (id == 15) {
             GameData gameData = FindObjectOfType<GameData>();
             // Casts a random spell with magic_id 1 to 4. UseItem is not called here either.
-            var magic = Random.Range(1, 5);
+            var magicId = Random.Range(1, 5);
             foreach (var m in gameData.GetMagicList()) {
-              if (m.magic_id == magic) {
+              if (m.magic_id == magicId) {
                 hero.UseMagic(false, m);
               }
             }
