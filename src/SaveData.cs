@@ -876,7 +876,7 @@ public class SaveData : MonoBehaviour
 		SaveHero(hero);
 		SaveItems(hero);
 
-		const string t = "[{0}]";
+		const string arrayFormat = "[{0}]";
 		string json = string.Empty;
 		// Null entries are skipped and leave no gap. Three live monsters produce "[a,b,c]". A list
 		// with none produces "[]", which GetMonsters reads back as null.
@@ -891,9 +891,8 @@ public class SaveData : MonoBehaviour
 		// Drops the comma left after the last element. With no elements the string is empty and
 		// nothing is removed.
 		if (json.Length > 0) json = json.Remove(json.Length - 1);
-		PlayerPrefs.SetString(Key_Monster, AES.Encrypt(string.Format(t, json)));
+		PlayerPrefs.SetString(Key_Monster, AES.Encrypt(string.Format(arrayFormat, json)));
 
-		const string tt = "[{0}]";
 		json = string.Empty;
 		for (int i = 0; i < items.Length; i++)
 		{
@@ -904,9 +903,8 @@ public class SaveData : MonoBehaviour
 			}
 		}
 		if (json.Length > 0) json = json.Remove(json.Length - 1);
-		PlayerPrefs.SetString(Key_Item, AES.Encrypt(string.Format(tt, json)));
+		PlayerPrefs.SetString(Key_Item, AES.Encrypt(string.Format(arrayFormat, json)));
 
-		const string ttt = "[{0}]";
 		json = string.Empty;
 		for (int i = 0; i < treasures.Length; i++)
 		{
@@ -917,7 +915,7 @@ public class SaveData : MonoBehaviour
 			}
 		}
 		if (json.Length > 0) json = json.Remove(json.Length - 1);
-		PlayerPrefs.SetString(Key_Treasure, AES.Encrypt(string.Format(ttt, json)));
+		PlayerPrefs.SetString(Key_Treasure, AES.Encrypt(string.Format(arrayFormat, json)));
 
 		PlayerPrefs.Save();
 	}
@@ -930,100 +928,100 @@ public class SaveData : MonoBehaviour
 	/// </summary>
 	public float GetAttackSkill()
 	{
-		float num = 1.0f;
+		float multiplier = 1.0f;
 
 		if (HasSkill1())
 		{
-			num += 0.1f;
+			multiplier += 0.1f;
 		}
 
 		if (HasSkill2())
 		{
-			num += 0.2f;
+			multiplier += 0.2f;
 		}
 		if (HasSkill3())
 		{
-			num += 0.3f;
+			multiplier += 0.3f;
 		}
 		if (HasSkill4())
 		{
-			num += 0.4f;
+			multiplier += 0.4f;
 		}
 		if (HasSkill5())
 		{
-			num += 0.5f;
+			multiplier += 0.5f;
 		}
 
 		if (HasSkill6())
 		{
-			num += 0.6f;
+			multiplier += 0.6f;
 		}
 
-		return num;
+		return multiplier;
 	}
 
 	public float GetDefenseSkill()
 	{
-		float num = 1.0f;
+		float multiplier = 1.0f;
 
 		if (HasSkill7())
 		{
-			num += 0.1f;
+			multiplier += 0.1f;
 		}
 		if (HasSkill8())
 		{
-			num += 0.2f;
+			multiplier += 0.2f;
 		}
 		if (HasSkill9())
 		{
-			num += 0.3f;
+			multiplier += 0.3f;
 		}
 		if (HasSkill10())
 		{
-			num += 0.4f;
+			multiplier += 0.4f;
 		}
 		if (HasSkill11())
 		{
-			num += 0.5f;
+			multiplier += 0.5f;
 		}
 		if (HasSkill12())
 		{
-			num += 0.6f;
+			multiplier += 0.6f;
 		}
 
-		return num;
+		return multiplier;
 	}
 
 	public float GetSpeedSkill()
 	{
-		float num = 1.0f;
+		float multiplier = 1.0f;
 
 		if (HasSkill13())
 		{
-			num += 0.1f;
+			multiplier += 0.1f;
 		}
 		if (HasSkill14())
 		{
-			num += 0.2f;
+			multiplier += 0.2f;
 		}
 		if (HasSkill15())
 		{
-			num += 0.3f;
+			multiplier += 0.3f;
 		}
 		if (HasSkill16())
 		{
-			num += 0.4f;
+			multiplier += 0.4f;
 		}
 		if (HasSkill17())
 		{
-			num += 0.5f;
+			multiplier += 0.5f;
 		}
 		if (HasSkill18())
 		{
-			num += 0.6f;
+			multiplier += 0.6f;
 		}
 
-		return num;
+		return multiplier;
 	}
 
 	/// <summary>
