@@ -35,7 +35,6 @@ public class ShopCell : MonoBehaviour {
   public void SetModel(Item model) {
     i_model = model;
     icon.sprite = sm.GetSprite(model.sprite_name);
-    if (sm.GetSprite(model.sprite_name) == null) { }
     name.text = Application.systemLanguage == SystemLanguage.Japanese ? model.name_j : model.name_u;
     description.text = Application.systemLanguage == SystemLanguage.Japanese ? model.desc_j : model.desc_u;
     cost.text = model.cost.ToString();
@@ -44,7 +43,6 @@ public class ShopCell : MonoBehaviour {
   public void SetModel(Equipment model) {
     e_model = model;
     icon.sprite = sm.GetSprite(model.sprite_name);
-    if (sm.GetSprite(model.sprite_name) == null) { }
     name.text = Application.systemLanguage == SystemLanguage.Japanese ? model.name_j : model.name_u;
     description.text = Application.systemLanguage == SystemLanguage.Japanese ? model.desc_j : model.desc_u;
     cost.text = model.cost.ToString();
